@@ -1,0 +1,158 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using LawSearchSystem.Core.Index;
+
+namespace LawSearchSystem.Core
+{
+    /// <summary>
+    /// Tree node tags hold "path|$guid"; a null or empty tag marks a folder node.
+    /// </summary>
+    public class FileHelp
+    {
+        /// <summary>
+        /// One index helper shared for the application's lifetime.
+        /// </summary>
+        private static IndexHelper ih = new IndexHelper(Application.StartupPath + ConfigManager.GetIndexDirectory());
+
+        #region 剪切，复制，粘贴
+
+        /// <summary>
+        /// 移动文件（带目标节点）
+        /// </summary>
+        /// <param name="tv">移动来源</param>
+        /// <param name="fromTn">来源节点</param>
+        /// <param name="toTn">目标节点</param>
+        public static void MoveFile(TreeView tv, TreeNode fromTn, TreeNode toTn)
+        {
+            //移动当前文件
+            TreeNode tn = MoveSingleFile(fromTn, toTn);
+            if (null != tn)
+            {
+                toTn.Nodes.Add(tn);
+                //非记叶节点就循环查找并移动子文件                    
+                if (fromTn.Nodes.Count != 0)
+                {
+                    MoveFiles(fromTn.Nodes, toTn.Nodes[toTn.Nodes.IndexOf(fromTn)]);
+                }
+            }
+            // On failure tn is null, which clears the selection.
+            tv.SelectedNode = tn;
+        }
+
+        /// <summary>
+        /// 递归的移动文件
+        /// </summary>
+        /// <param name="nodes">当前节点集合</param>
+        /// <param name="toTn">目标节点</param>
+        public static void MoveFiles(TreeNodeCollection nodes, TreeNode toTn)
+        {
+            foreach (TreeNode fromTn in nodes)
+            {
+                //移动子文件
+                TreeNode tn = MoveSingleFile(fromTn, toTn);
+                if (null != tn)
+                {
+                    toTn.Nodes.Add(tn);
+                    //非记叶节点就循环查找并移动子文件                    
+                    if (fromTn.Nodes.Count != 0)
+                    {
+                        MoveFiles(fromTn.Nodes, toTn.Nodes[toTn.Nodes.IndexOf(fromTn)]);
+                    }
+                }
+
+            }
+        }
+
+        /// <summary>
+        /// 移动单个文件
+        /// </summary>
+        /// <param name="fromTn">来源节点</param>
+        /// <param name="toTn">目标节点</param>
+        public static TreeNode MoveSingleFile(TreeNode fromTn, TreeNode toTn)
+        {
+            string[] paths = null; 
+            // Folder nodes move no file; only the matching directory is created at the target.
+            if (fromTn.Tag == null || "" == fromTn.Tag.ToString())
+            {
+                //当非根节点复制时
+                try
+                {
+                    // The target directory comes from the tag of toTn's first child. If toTn has
+                    // no children or that tag is missing, it falls back to HtmlPath plus
+                    // toTn.Text.
+                    paths = toTn.Nodes[0].Tag.ToString().Split(new string[1] { "|$" }, StringSplitOptions.RemoveEmptyEntries);
+                }
+                catch (Exception)
+                {
+                    paths = new string[] { Application.StartupPath + ConfigManager.GetValue("HtmlPath") + "\\" + toTn.Text };
+                }
+                string toPath = paths[0] + "\\" + fromTn.Text;
+                if (!Directory.Exists(toPath))
+                {
+                    Directory.CreateDirectory(toPath);
+                }
+                return fromTn;
+            }
+
+            // With RemoveEmptyEntries, "path|$guid" splits into paths[0], the file path, and
+            // paths[1], the guid.
+            paths = fromTn.Tag.ToString().Split(new string[1] { "|$" }, StringSplitOptions.RemoveEmptyEntries);
+            string fromPath = paths[0];
+            paths = fromTn.Tag.ToString().Split(new string[1] { "|$" }, StringSplitOptions.RemoveEmptyEntries);
+            string path = paths[0];
+            path = path.Substring(0, path.LastIndexOf(@"\") + 1) + fromPath.Substring(fromPath.LastIndexOf(@"\") + 1);
+
+            try
+            {
+                //通过tag Guid获取FileData
+                FileData fromFD = ih.Searcher(new Guid(paths[1]));
+                FileData toFD = ih.Searcher(new Guid(paths[1]));
+                fromFD.Path = path;
+                fromFD.Time = toFD.Time;
+                // The index entry is updated before File.Move runs.
+                ih.Update(fromFD);
+                File.Move(fromPath, path);
+
+                // The tag is rewritten in the same "path|$guid" form so later moves and deletes
+                // can split it again.
+                fromTn.Tag = path + "|$" + paths[1];
+                return fromTn;
+
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(fromPath.Substring(fromPath.LastIndexOf(@"\") + 1) + "文件黏贴失败：" + ex.Message, "错误提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                // Returns null so callers skip adding the node.
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// 删除节点所对应的文件和索引记录
+        /// </summary>
+        /// <param name="tn">树节点</param>
+        public static bool DelSingleFile(TreeNode tn)
+        {
+            try
+            {
+                string[] paths = tn.Tag.ToString().Split(new string[1] { "|$" }, StringSplitOptions.RemoveEmptyEntries);
+                string path = paths[0];
+                // The index entry is removed first, then the file. An exception in either step
+                // returns false.
+                ih.Delete(new Guid(paths[1]));
+
+                File.Delete(path);
+
+                
+                return true;
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show("删除文件失败：" + ex.Message, "错误提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                return false;
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,421 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Web;
+using System.Windows.Forms;
+using System.Collections.Generic;
+
+namespace LawSearchSystem.Core.Index
+{
+    /// <summary>
+    /// 读取数据，将数据读入fileDate实例中
+    /// </summary>
+    public class FileDataHelper
+    {
+        /// <summary>
+        /// The result lists are fields that are never cleared, so repeated calls on one instance
+        /// add to the earlier results.
+        /// </summary>
+        private List<FileData> fileDataList = null;
+        private TreeNode treenode = null;
+        private List<string> fileNameList = null;
+        public FileDataHelper()
+        {
+            fileDataList = new List<FileData>();
+            fileNameList = new List<string>();
+        }
+        /// <summary>
+        ///  输入文件路径，获得文件的title、内容、时间、路径等
+        /// </summary>
+        /// <param name="strPath"></param>
+        /// <returns></returns>
+        public FileData GetFileData(string strPath, Encoding code)
+        {
+            FileInfo file = null;
+
+            //如果文件不存在
+            if (!File.Exists(strPath) || string.IsNullOrEmpty(strPath))
+            {
+                return null;
+            }
+
+            file = new FileInfo(strPath);
+
+            var fileData = new FileData
+            {
+                Type = GetFileType(strPath),
+                Path = file.FullName
+            };
+
+            switch (fileData.Type)
+            {
+                case FileType.WORD:
+                    fileData.Content = TextHelper.Doc2Text(strPath);
+                    break;
+                case FileType.TXT:
+                    // code can be null when called from GetFileDataList.
+                    fileData.Content = TextHelper.Txt2Text(strPath, code);
+                    break;
+                case FileType.HTML:
+                    fileData.Content = TextHelper.HTML2Text(strPath, code);
+                    break;
+                default:
+                    fileData.Content = string.Empty;
+                    break;
+            }
+
+            return fileData;
+        }
+        public FileData GetFileDataWithoutContent(string strPath)
+        {
+            FileInfo file = null;
+
+            if (!File.Exists(strPath) || string.IsNullOrEmpty(strPath))
+            {
+                return null;
+            }
+
+            file = new FileInfo(strPath);
+
+            var fileData = new FileData
+            {
+                Type = GetFileType(strPath),
+                Title = file.Name.Split(char.Parse("."))[0],
+                Time = file.LastWriteTime,
+                Path = file.FullName,
+                Content = ""
+            };
+
+            return fileData;
+        }
+
+        /// <summary>
+        /// 根据文件路径获取文件类型
+        /// </summary>
+        /// <param name="path"></param>
+        /// <returns></returns>
+        public static FileType GetFileType(string path)
+        {
+            FileInfo file = new FileInfo(path);
+            string[] nameParts = file.Name.Split(char.Parse("."));
+            // The second dot-separated part is taken as the extension. For example, "law.v2.doc"
+            // yields "V2", which maps to OTHER.
+            string strTail = nameParts.Length > 1 ? nameParts[1] : string.Empty;
+            FileType fileType = FileType.OTHER;
+
+            if (!string.IsNullOrEmpty(strTail))
+            {
+                switch (strTail.ToUpper())
+                {
+                    case "DOC":
+                        fileType = FileType.WORD;
+                        break;
+                    case "XLS":
+                        fileType = FileType.EXCEL;
+                        break;
+                    case "TXT":
+                        fileType = FileType.TXT;
+                        break;
+                    case "HTML":
+                        fileType = FileType.HTML;
+                        break;
+                    case "HTM":
+                        fileType = FileType.HTML;
+                        break;
+                    case "XHTML":
+                        fileType = FileType.HTML;
+                        break;
+                    case "MHTML":
+                        fileType = FileType.MHTML;
+                        break;                   
+                    default:
+                        fileType = FileType.OTHER;
+                        break;
+                }
+
+                return fileType;
+            }
+            else
+            {
+                return FileType.OTHER;
+            }
+
+
+        }
+        public static FileType GetFileType2(string strType)
+        {
+            try
+            {
+                // A case-insensitive enum name lookup. Unknown names give OTHER.
+                return (FileType)Enum.Parse(typeof(FileType), strType, true);
+            }
+            catch
+            {
+                return FileType.OTHER;
+            }
+
+        }
+
+        /// <summary>
+        /// 获取文件夹所有文件信息,并加载到列表中
+        /// </summary>
+        /// <param name="filePath"></param>
+        /// <returns></returns>
+        public List<FileData> GetFileDataSet(string filePath)
+        {
+            // A fresh tree is built on each call, but the results are appended to the existing
+            // fileDataList.
+            treenode = new TreeNode();
+            GetFileInfo(filePath, treenode);
+            GetFileDataList(treenode);
+
+            return fileDataList;
+        }
+
+        /// <summary>
+        /// 获取文件夹所有文件信息,并加载到列表中，不读取文档内容
+        /// </summary>
+        /// <param name="filePath"></param>
+        /// <returns></returns>
+        public List<FileData> GetFileDataSetWithoutContents(string filePath)
+        {
+            treenode = new TreeNode();
+            GetFileInfo(filePath, treenode);
+            GetFileDataListWithoutContents(treenode);
+
+            return fileDataList;
+        }
+        
+        /// <summary>
+        /// 获取文件夹所有文件名称列表
+        /// </summary>
+        /// <param name="filePath"></param>
+        /// <returns></returns>
+        public List<string> GetFileNameList(string filePath)
+        {
+            treenode = new TreeNode();
+            GetFileInfo(filePath, treenode);
+            GetFileDataList2(treenode);
+            // Clearing the tree after collecting the names drops its subfolder nodes.
+            ClearTree(treenode);
+            treenode.Tag = filePath;
+
+            return fileNameList;
+        }
+
+        #region 私有方法
+        /// <summary>
+        /// 获取文件信息
+        /// </summary>
+        /// <param name="filePath"></param>
+        /// <param name="node"></param>
+        private void GetFileInfo(string filePath, TreeNode node)
+        {
+            // Builds a tree in which folder nodes carry only the folder name in Tag and file nodes
+            // carry the full path. Errors are written to the console, and the partial tree is
+            // kept.
+            DirectoryInfo Directory = new DirectoryInfo(filePath);
+
+            try
+            {
+                foreach (DirectoryInfo directoryinfo in Directory.GetDirectories())
+                {
+
+                    TreeNode tn = new TreeNode((directoryinfo.Name).ToString());//加载文件名称
+                    tn.Tag = ((directoryinfo.Name).ToString());//文件路径
+                    // The child is filled before it is added, so the leaf test later sees its
+                    // final child count.
+                    GetFileInfo(filePath + "\\" + (directoryinfo.Name).ToString(), tn);
+                    node.Nodes.Add(tn);
+
+                }
+                //添加文件到节点
+                foreach (FileInfo fileinfo in Directory.GetFiles("*.html"))
+                {
+                    TreeNode fc = new TreeNode();
+                    // The extension is cut at its last occurrence: "x.html" gives "x".
+                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".html"));
+                    fc.Tag = fileinfo.FullName;
+                    node.Nodes.Add(fc);
+                }
+
+                foreach (FileInfo fileinfo in Directory.GetFiles("*.doc"))
+                {
+                    TreeNode fc = new TreeNode();
+                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".doc"));
+                    fc.Tag = fileinfo.FullName;
+                    node.Nodes.Add(fc);
+                }
+
+                foreach (FileInfo fileinfo in Directory.GetFiles("*.txt"))
+                {
+                    TreeNode fc = new TreeNode();
+                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".txt"));
+                    fc.Tag = fileinfo.FullName;
+                    node.Nodes.Add(fc);
+                }
+
+                foreach (FileInfo fileinfo in Directory.GetFiles("*.mhtml"))
+                {
+                    TreeNode fc = new TreeNode();
+                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".mhtml"));
+                    fc.Tag = fileinfo.FullName;
+                    node.Nodes.Add(fc);
+                }
+
+
+
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("读取文件：" + ex.ToString());
+            }
+        }
+
+        /// <summary>
+        /// 获取文件信息
+        /// </summary>
+        /// <param name="tn"></param>
+        private void GetFileDataList(TreeNode tn)
+        {
+            if (null == tn) return;;
+            foreach (TreeNode subt in tn.Nodes)
+            {
+                // Any node without children is treated as a file. An empty folder node passes just
+                // its name, GetFileData then returns null, and that null is added to the list.
+                if (subt.Nodes.Count != 0)
+                {
+                    GetFileDataList(subt);
+                }
+                else
+                {
+                    fileDataList.Add(GetFileData(subt.Tag.ToString().Trim(), null));
+                }
+            }
+        }
+
+        /// <summary>
+        /// 获取文件信息，不读取文档内容字段
+        /// </summary>
+        /// <param name="tn"></param>
+        private void GetFileDataListWithoutContents(TreeNode tn)
+        {
+            if (null == tn) return; ;
+            foreach (TreeNode subt in tn.Nodes)
+            {
+                if (subt.Nodes.Count != 0)
+                {
+                    GetFileDataListWithoutContents(subt);
+                }
+                else
+                {
+                    fileDataList.Add(GetFileDataWithoutContent(subt.Tag.ToString().Trim()));
+                }
+            }
+        }
+
+        private void GetFileDataList2(TreeNode tn)
+        {
+            if (null == tn) return;
+            foreach (TreeNode subt in tn.Nodes)
+            {
+                if (subt.Nodes.Count != 0)
+                {
+                    GetFileDataList2(subt);
+                }
+                else
+                {
+                    fileNameList.Add(subt.Tag.ToString().Trim());
+                }
+            }
+        }
+
+        private void ClearTree(TreeNode tn)
+        {
+            if (null == tn) return;
+            foreach (TreeNode subt in tn.Nodes)
+            {
+                if (subt.Nodes.Count != 0)
+                {
+                    ClearTree(subt);
+                    subt.Nodes.Clear();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 生成摘要
+        /// </summary>
+        /// <param name="content"></param>
+        /// <param name="keys"></param>
+        /// <param name="times"></param>
+        /// <param name="startIndex"></param>
+        /// <returns></returns>
+        public static string GenerateSummary(string content, string[] keys, int times, int startIndex)
+        {
+            if (null == keys || 0 ==  keys.Length || times < 1 || startIndex < 0)
+            {
+                return string.Empty;
+            }
+            if (string.IsNullOrEmpty(content))
+            {
+                return string.Empty;
+            }
+            if (content.Length < 200)
+            {
+                return content;
+            }
+
+            string strResult = string.Empty;
+
+            int pos = 0;
+            int startPos = 0;
+            int endPos = startIndex;
+
+            for (int i = 0; i < keys.Length; i++)//一共打印多少个关键字
+            {
+                for (int j = 0; j < times; j++)//每个关键字在摘要中显示的次数
+                {
+                    // The search begins after the previous window's end, so hits do not repeat.
+                    // The first search starts at startIndex + 1.
+                    pos = content.IndexOf(keys[i], endPos + 1);//indexOf返回值介于 0 和 length-1 之间
+                    if (pos == -1 || (pos > content.Length))
+                    {
+                        // When no further hit is found, the window resets and the loop moves on to
+                        // the next key.
+                        pos = 0;
+                        startPos = 0;
+                        endPos = startIndex;
+                        break;
+                    }
+
+                    // Example: a key of length 2 at pos 50 gives startPos 40 and endPos 62, so a
+                    // 22-character excerpt is taken.
+                    startPos = pos - 10;
+                    endPos = pos + keys[i].Length + 10;
+                    if (startPos < 0)
+                    {
+                        startPos = 0;
+                    }
+                    // Clamped to Length - 1, so the last character of the content is never
+                    // included.
+                    if (endPos > (content.Length - 1))
+                    {
+                        endPos = content.Length - 1;
+                    }
+                    //取得摘要内容
+                    strResult += content.Substring(startPos, endPos - startPos);
+                    strResult += "...";
+                }
+                // Each key searches from startIndex again, independent of the previous key.
+                pos = 0;
+                startPos = 0;
+                endPos = startIndex;
+            }
+
+            return strResult;
+        }
+        #endregion
+    }
+
+}
