@@ -12,7 +12,7 @@ namespace LawSearchSystem.Core
     {
         /// <summary>
         /// IsConnectedInternet counts a response from this site within five seconds as being
-        /// online.
+        /// online, unless the TestURL setting names another address.
         /// </summary>
         private const string URL_TEST = "http://www.baidu.com";
         /// <summary>
@@ -77,7 +77,7 @@ namespace LawSearchSystem.Core
         /// <returns></returns>
         public static bool IsConnectedInternet()
         {
-            return IsValidateURL(URL_TEST);
+            return IsValidateURL(ConfigManager.GetValue("TestURL") ?? URL_TEST);
         }
 
         /// <summary>
