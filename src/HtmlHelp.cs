@@ -311,7 +311,7 @@ namespace LawSearchSystem.Core
                 dirDeapath = 1;
                 if (CheckFileType(f.Extension))
                 {
-                    SingleFileConvert(f.FullName, savePath);
+                    SingleFileConvert(filePath + "\\" + f.Name, savePath);
                 }
                 else
                 {
@@ -350,25 +350,26 @@ namespace LawSearchSystem.Core
             foreach (System.IO.FileInfo f in Dir.GetFiles())
             {
                 fileData = new FileData();
+                string fullName = filePath + "\\" + f.Name;
                 //获取文件名称
-                fileData.Path = f.FullName;
-                fileData.Title = f.FullName.Substring(f.FullName.LastIndexOf("\\") + 1, f.FullName.LastIndexOf(".") - f.FullName.LastIndexOf("\\") - 1);
+                fileData.Path = fullName;
+                fileData.Title = fullName.Substring(fullName.LastIndexOf("\\") + 1, fullName.LastIndexOf(".") - fullName.LastIndexOf("\\") - 1);
                 //获取编码
-                fileData.EnCode = TextHelper.GetFileCode(f.FullName).BodyName;
+                fileData.EnCode = TextHelper.GetFileCode(fullName).BodyName;
 
-                int len = f.FullName.LastIndexOf(ConfigManager.GetValue("HtmlPath") + ConfigManager.GetValue("InValidFile"));
+                int len = fullName.LastIndexOf(ConfigManager.GetValue("HtmlPath") + ConfigManager.GetValue("InValidFile"));
                 if (len == -1)
                 {
                     fileData.State = 1;
                     //判断是否为有效文件
-                    len = f.FullName.LastIndexOf(ConfigManager.GetValue("HtmlPath") + ConfigManager.GetValue("ValidFile"));
+                    len = fullName.LastIndexOf(ConfigManager.GetValue("HtmlPath") + ConfigManager.GetValue("ValidFile"));
                     if (len == -1)
                     {
                         // Unlike import, listing a file outside both category folders aborts the
                         // whole scan.
                         throw new Exception("导入目录有错，请按照  文件夹名称\\政策法规(或失效废止文件)\\年份\\具体文件  的格式放置文件再进行导入！");
                     }
-                    string time = f.FullName.Substring(len + (ConfigManager.GetValue("HtmlPath") + ConfigManager.GetValue("ValidFile")).Length + 1, int.Parse(ConfigManager.GetValue("YearLength")));
+                    string time = fullName.Substring(len + (ConfigManager.GetValue("HtmlPath") + ConfigManager.GetValue("ValidFile")).Length + 1, int.Parse(ConfigManager.GetValue("YearLength")));
 
                     try
                     {
@@ -383,7 +384,7 @@ namespace LawSearchSystem.Core
                 else
                 {
                     fileData.State = 0;
-                    string time = f.FullName.Substring(len + (ConfigManager.GetValue("HtmlPath") + ConfigManager.GetValue("InValidFile")).Length + 1, int.Parse(ConfigManager.GetValue("YearLength")));
+                    string time = fullName.Substring(len + (ConfigManager.GetValue("HtmlPath") + ConfigManager.GetValue("InValidFile")).Length + 1, int.Parse(ConfigManager.GetValue("YearLength")));
                     fileData.Time = new DateTime(int.Parse(time), 1, 1);
                 }
 
@@ -471,7 +472,7 @@ namespace LawSearchSystem.Core
                  {
                      if (CheckFileType(f.Extension))
                      {
-                         FileData fileData = WriteToBinary(f.FullName, saveHtmlPath);
+                         FileData fileData = WriteToBinary(filePath + "\\" + f.Name, saveHtmlPath);
                          if (fileData != null)
                          {
                              fileDataDic.Add(fileData.Path, fileData);

@@ -159,7 +159,7 @@ namespace LawSearchSystem.Core
                     {
                         continue;
                     }
-                    if (UploadFile(fileinfo.FullName, serverDir, true))
+                    if (UploadFile(fileDir + "\\" + fileinfo.Name, serverDir, true))
                     {
                         // Only files that uploaded are moved aside, so failures are retried on the
                         // next run.

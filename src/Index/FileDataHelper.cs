@@ -44,7 +44,7 @@ namespace LawSearchSystem.Core.Index
             var fileData = new FileData
             {
                 Type = GetFileType(strPath),
-                Path = file.FullName
+                Path = strPath
             };
 
             switch (fileData.Type)
@@ -82,7 +82,7 @@ namespace LawSearchSystem.Core.Index
                 Type = GetFileType(strPath),
                 Title = file.Name.Split(char.Parse("."))[0],
                 Time = file.LastWriteTime,
-                Path = file.FullName,
+                Path = strPath,
                 Content = ""
             };
 
@@ -235,7 +235,7 @@ namespace LawSearchSystem.Core.Index
                     TreeNode fc = new TreeNode();
                     // The extension is cut at its last occurrence: "x.html" gives "x".
                     fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".html"));
-                    fc.Tag = fileinfo.FullName;
+                    fc.Tag = filePath + "\\" + fileinfo.Name;
                     node.Nodes.Add(fc);
                 }
 
@@ -243,7 +243,7 @@ namespace LawSearchSystem.Core.Index
                 {
                     TreeNode fc = new TreeNode();
                     fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".doc"));
-                    fc.Tag = fileinfo.FullName;
+                    fc.Tag = filePath + "\\" + fileinfo.Name;
                     node.Nodes.Add(fc);
                 }
 
@@ -251,7 +251,7 @@ namespace LawSearchSystem.Core.Index
                 {
                     TreeNode fc = new TreeNode();
                     fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".txt"));
-                    fc.Tag = fileinfo.FullName;
+                    fc.Tag = filePath + "\\" + fileinfo.Name;
                     node.Nodes.Add(fc);
                 }
 
@@ -259,7 +259,7 @@ namespace LawSearchSystem.Core.Index
                 {
                     TreeNode fc = new TreeNode();
                     fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".mhtml"));
-                    fc.Tag = fileinfo.FullName;
+                    fc.Tag = filePath + "\\" + fileinfo.Name;
                     node.Nodes.Add(fc);
                 }
 
