@@ -121,10 +121,9 @@ namespace LawSearchSystem.Core
                     int length = 0;
                     if (fileLength != -1)
                     {
-                        // The limit is checked before each block, so a whole 1024-byte block can
-                        // be written after the count already equals fileLength; with fileLength
-                        // 1500 the loop writes 2048 bytes if the source has them.
-                        while ((length = reader.Read(temp, 0, temp.Length)) != 0 && totalLenth <= fileLength)
+                        // Each read is cut to what is left of fileLength, so exactly fileLength
+                        // bytes are written if the source has them.
+                        while (totalLenth < fileLength && (length = reader.Read(temp, 0, (int)Math.Min(temp.Length, fileLength - totalLenth))) != 0)
                         {
                             writer.Write(temp, 0, length);
                             totalLenth += length;
@@ -200,9 +199,9 @@ namespace LawSearchSystem.Core
                         totalLenth = 0;
                         if (data.Length != -1)
                         {
-                            // As in Copy, the limit is tested before a block is written, so up to
-                            // 1023 bytes beyond data.Length can be copied.
-                            while ((leng = reader.Read(bytes, 0, bytes.Length)) != 0 && totalLenth <= data.Length)
+                            // As in Copy, each read is cut to what is left of data.Length, so
+                            // exactly data.Length bytes are copied.
+                            while (totalLenth < data.Length && (leng = reader.Read(bytes, 0, (int)Math.Min(bytes.Length, data.Length - totalLenth))) != 0)
                             {
                                 writer.Write(bytes, 0, leng);
                                 totalLenth += leng;

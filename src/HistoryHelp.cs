@@ -56,10 +56,7 @@ namespace LawSearchSystem.Core
                     }
                     XmlHelp.CreatXml(value);
                 }
-                else
-                {
-                    _historyPath = value;
-                }
+                _historyPath = value;
             }
         }
 
@@ -100,10 +97,7 @@ namespace LawSearchSystem.Core
                 }
                 XmlHelp.CreatXml(path);
             }
-            else
-            {
-                _historyPath = path;
-            }
+            _historyPath = path;
         }
 
         public HistoryHelp()
@@ -141,12 +135,12 @@ namespace LawSearchSystem.Core
         public void UpdateViewTime(Guid id)
         {
             int historyLen = Length;
-            // At exactly MAX_SIZE entries the element in the last position is removed before
-            // appending, which keeps the count at MAX_SIZE.
+            // At exactly MAX_SIZE entries the oldest element, the first in view order, is removed
+            // before appending, which keeps the count at MAX_SIZE.
             if (historyLen == MAX_SIZE)
             {
                 List<HistoryInfo> lsHistoryInfos = GetHistoryList();
-                DeleteHistoryInfo(lsHistoryInfos[MAX_SIZE - 1].ID);
+                DeleteHistoryInfo(lsHistoryInfos[0].ID);
                 AddHistoryInfo(new HistoryInfo(id));
 
             }

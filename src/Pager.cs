@@ -120,6 +120,10 @@ namespace LawSearchSystem.Core
 
                 _nCurrent++;
             }
+            if (_pageChanged != null)
+            {
+                _pageChanged(fileDatas);
+            }
         }
     }
 }

@@ -397,11 +397,10 @@ namespace LawSearchSystem.Core.Index
                     {
                         startPos = 0;
                     }
-                    // Clamped to Length - 1, so the last character of the content is never
-                    // included.
-                    if (endPos > (content.Length - 1))
+                    // Clamped to Length, so a key at the very end keeps its last character.
+                    if (endPos > content.Length)
                     {
-                        endPos = content.Length - 1;
+                        endPos = content.Length;
                     }
                     //取得摘要内容
                     strResult += content.Substring(startPos, endPos - startPos);
