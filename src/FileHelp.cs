@@ -99,15 +99,16 @@ namespace LawSearchSystem.Core
             // paths[1], the guid.
             paths = fromTn.Tag.ToString().Split(new string[1] { "|$" }, StringSplitOptions.RemoveEmptyEntries);
             string fromPath = paths[0];
-            paths = fromTn.Tag.ToString().Split(new string[1] { "|$" }, StringSplitOptions.RemoveEmptyEntries);
-            string path = paths[0];
+            // The target directory is that of toTn's first child, as for folders above.
+            string[] toPaths = toTn.Nodes[0].Tag.ToString().Split(new string[1] { "|$" }, StringSplitOptions.RemoveEmptyEntries);
+            string path = toPaths[0];
             path = path.Substring(0, path.LastIndexOf(@"\") + 1) + fromPath.Substring(fromPath.LastIndexOf(@"\") + 1);
 
             try
             {
                 //通过tag Guid获取FileData
                 FileData fromFD = ih.Searcher(new Guid(paths[1]));
-                FileData toFD = ih.Searcher(new Guid(paths[1]));
+                FileData toFD = ih.Searcher(new Guid(toPaths[1]));
                 fromFD.Path = path;
                 fromFD.Time = toFD.Time;
                 // The index entry is updated before File.Move runs.
