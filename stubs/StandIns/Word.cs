@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Text;
 
 namespace Microsoft.Office.Interop.Word
@@ -117,7 +116,7 @@ namespace Microsoft.Office.Interop.Word
                 var page = new StringBuilder("<html>\r\n<head><meta http-equiv=Content-Type content='text/html; charset=gb2312'></head>\r\n<body>\r\n");
                 foreach (string paragraph in Text)
                 {
-                    page.Append("<p>").Append(WebUtility.HtmlEncode(paragraph)).Append("</p>\r\n");
+                    page.Append("<p>").Append(paragraph.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;")).Append("</p>\r\n");
                 }
                 text = page.Append("</body>\r\n</html>").ToString();
             }
