@@ -87,10 +87,11 @@ namespace LawSearchSystem.Core
         /// <param name="fileName"></param>
         public static void SaveAppConfig(string appKey, string appValue, string fileName)
         {
-            // Writes the value to the config file first, then updates the in-memory settings. That
-            // way later GetValue calls see the new value without reloading the file.
+            // Writes the value to the config file first, then reloads the in-memory settings from
+            // it, since the loaded settings are read-only. Later GetValue calls see the new value
+            // when fileName is the program's own config file.
             XmlHelp.SetValue(appKey, appValue, fileName);
-            ConfigurationSettings.AppSettings.Set(appKey, appValue);
+            ConfigurationManager.RefreshSection("appSettings");
         }
 
         /// <summary>
