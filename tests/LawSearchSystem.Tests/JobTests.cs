@@ -194,14 +194,16 @@ public class JobTests
         Guid id = list.Single(f => f.Title == "合同法").ID;
         string target = Sample.HtmlDir + "\\政策法规\\2012\\合同法.html";
 
-        Assert.Same(law, FileHelp.MoveSingleFile(law, Sample.Child(valid, "2012")));
-
+        var view = new TreeView();
+        view.Nodes.Add(root);
+        FileHelp.MoveFile(view, law, Sample.Child(valid, "2012"));
         Assert.True(File.Exists(target));
         Assert.False(File.Exists(Sample.HtmlDir + "\\政策法规\\2010\\合同法.html"));
         FileData moved = ih.Searcher(id);
         Assert.Equal(new object[] { target, 2012 }, new object[] { moved.Path, moved.Time.Year });
         Assert.Equal(target + "|$" + id, law.Tag);
-
+        Assert.Same(law, view.SelectedNode);
+        Assert.Contains(law, Sample.Child(valid, "2012").Nodes.Cast<TreeNode>());
         Assert.True(FileHelp.DelSingleFile(law));
         Assert.False(File.Exists(target));
         Assert.Null(ih.Searcher(id));
@@ -266,6 +268,19 @@ public class JobTests
 
         Assert.Equal("changed", XmlHelp.ReadXml("key", file));
         Assert.True(XmlHelp.IsExitNode("changed", file, 1));
+        Assert.True(XmlHelp.WriteXml("key", file));
+        XmlHelp.AddXmlNode("other", "value", file);
+        XmlHelp.DelXmlNode("key", "changed", file);
+        Assert.Equal(new[] { "", "value" }, new[] { XmlHelp.ReadXml("key", file), XmlHelp.ReadXml("other", file) });
+        XmlHelp.DelAllNode(file);
+        Assert.Equal("", XmlHelp.ReadXml("other", file));
+        Assert.True(XmlHelp.ReNameXml(file, file + ".bak"));
+        Assert.True(XmlHelp.DelXml(file + ".bak"));
+        Assert.False(XmlHelp.DelXml(file + ".bak"));
+        Assert.Equal(new[] { true, false, false }, new[] { "name", "1name", "-name" }.Select(XmlHelp.ProjectnameOkCheck));
+
+        ConfigManager.SaveAppConfig("SavedKey", "saved", "LawSearchSystem.Tests.exe.config");
+        Assert.Equal("saved", ConfigManager.GetValue("SavedKey"));
         Assert.Equal(new[] { "\\Data\\index", "\\Data\\ICTCLAS\\", "\\Data\\xml\\history.xml" },
             new[] { ConfigManager.GetIndexDirectory(), ConfigManager.GetICTCLASDataPath(), ConfigManager.GetHistoryPath() });
     }
@@ -346,6 +361,7 @@ public class JobTests
         Assert.False(RightHelp.BoundRegId(Sample.Dir + "\\Data\\html.dat"));
         Assert.Equal("", RightHelp.GetHardDiskID());
         Assert.Equal("", RightHelp.GetRegId());
+        Assert.Equal(new[] { "", "unknow" }, new[] { RightHelp.GetCpuID(), RightHelp.GetBaseBoardSerialnumber() });
     }
 
     [Fact]

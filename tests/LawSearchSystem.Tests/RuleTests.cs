@@ -112,7 +112,10 @@ public class RuleTests
         reader.replaceChar();
         Assert.Equal(3, reader.getParCount());
         reader.SaveAsHtml(dir + "\\d.htm");
+        reader.SaveAsMhtml(dir + "\\d.mhtml");
+        reader.closeFile();
         reader.quit();
+        Assert.Equal(File.ReadAllText(dir + "\\d.htm"), File.ReadAllText(dir + "\\d.mhtml"));
         Assert.Contains("<p>二</p>", File.ReadAllText(dir + "\\d.htm", Sample.GB));
     }
 
