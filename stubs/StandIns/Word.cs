@@ -9,11 +9,11 @@ using System.Text;
 
 namespace Microsoft.Office.Interop.Word
 {
-    public enum WdSaveFormat { wdFormatDocument = 0, wdFormatText = 2, wdFormatHTML = 8, wdFormatWebArchive = 9 }
+    public enum WdSaveFormat { wdFormatHTML = 8, wdFormatWebArchive = 9 }
 
-    public enum WdSaveOptions { wdDoNotSaveChanges = 0, wdPromptToSaveChanges = -2, wdSaveChanges = -1 }
+    public enum WdSaveOptions { wdPromptToSaveChanges = -2 }
 
-    public enum WdReplace { wdReplaceNone = 0, wdReplaceOne = 1, wdReplaceAll = 2 }
+    public enum WdReplace { wdReplaceAll = 2 }
 
     public class Application
     {
