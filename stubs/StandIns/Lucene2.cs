@@ -174,10 +174,10 @@ namespace Lucene.Net.Search
         }
     }
 
+    /// <summary>The callers sort by LONG only: a stored text field of digits read as a long.</summary>
     public class SortField
     {
         public const int LONG = 6;
-
         internal readonly L4.Search.SortField Inner;
 
         public SortField(string field, int type, bool reverse)
