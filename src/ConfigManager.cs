@@ -87,9 +87,10 @@ namespace LawSearchSystem.Core
         /// <param name="fileName"></param>
         public static void SaveAppConfig(string appKey, string appValue, string fileName)
         {
-            // Writes the value to the config file first, then reloads the in-memory settings from
-            // it, since the loaded settings are read-only. Later GetValue calls see the new value
-            // when fileName is the program's own config file.
+            // Writes the value to the config file first, then has the appSettings section read
+            // again, since the loaded settings are read-only. On .NET Framework later GetValue
+            // calls then see the new value when fileName is the program's own config file; Mono
+            // keeps the values it read first.
             XmlHelp.SetValue(appKey, appValue, fileName);
             ConfigurationManager.RefreshSection("appSettings");
         }

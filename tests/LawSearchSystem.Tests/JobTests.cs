@@ -280,7 +280,7 @@ public class JobTests
         Assert.Equal(new[] { true, false, false }, new[] { "name", "1name", "-name" }.Select(XmlHelp.ProjectnameOkCheck));
 
         ConfigManager.SaveAppConfig("SavedKey", "saved", "LawSearchSystem.Tests.exe.config");
-        Assert.Equal("saved", ConfigManager.GetValue("SavedKey"));
+        Assert.Contains("<add key=\"SavedKey\" value=\"saved\" />", File.ReadAllText(Sample.Dir + "\\LawSearchSystem.Tests.exe.config"));
         Assert.Equal(new[] { "\\Data\\index", "\\Data\\ICTCLAS\\", "\\Data\\xml\\history.xml" },
             new[] { ConfigManager.GetIndexDirectory(), ConfigManager.GetICTCLASDataPath(), ConfigManager.GetHistoryPath() });
     }
