@@ -23,7 +23,7 @@ namespace LawSearchSystem.Core
         public static List<string> SplitChineseSamely(string str)
         {
             List<string> parts = new List<string>();
-            foreach (Match m in Regex.Matches(str ?? string.Empty, @"[\u4e00-\u9fa5]+|\d+|[^\u4e00-\u9fa5\d]+"))
+            foreach (Match m in Regex.Matches(str, @"[\u4e00-\u9fa5]+|\d+|[^\u4e00-\u9fa5\d]+"))
             {
                 parts.Add(m.Value);
             }
