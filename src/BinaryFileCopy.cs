@@ -105,10 +105,9 @@ namespace LawSearchSystem.Core
                 if (strType == "string")
                 {
                     // The offset is taken before the write, so the difference from the length
-                    // afterwards is the byte count of the length-prefixed encrypted string; with
-                    // FileMode.Append the write lands at the end and this count includes the
-                    // prefix.
-                    long beginWriter = (int)despathFile.Length;
+                    // afterwards is the byte count of the length-prefixed encrypted string,
+                    // prefix included.
+                    long beginWriter = despathFile.Position;
                     string str = ReadTxt(fileName, Encoding.GetEncoding(ecode));
                     str = new Encrypt().EncryptStr(str);
                     writer.Write(str);
@@ -185,13 +184,14 @@ namespace LawSearchSystem.Core
                     writer = new BinaryWriter(despathFile, Encoding.GetEncoding(data.EnCode));
                     long readFilePos = data.BeginPos;
                     // The read offset is saved first because BeginPos is overwritten with the
-                    // destination length; the returned list therefore holds each entry's new start
-                    // position in the merged file.
-                    data.BeginPos = despathFile.Length;
-                    // HTML and MHTML entries are copied as raw blocks from the current source
-                    // position, while other types are read back as one length-prefixed string at
-                    // their saved offset and written again unchanged, still encrypted.
-                    if (data.Type == FileType.HTML || data.Type == FileType.MHTML)
+                    // destination position; the returned list therefore holds each entry's new
+                    // start position in the merged file.
+                    data.BeginPos = despathFile.Position;
+                    sourceFile.Seek(readFilePos, SeekOrigin.Begin);
+                    // HTML, MHTML and WORD (packed as mhtml bytes) entries are copied as raw
+                    // blocks from their saved offset, while other types are read back as one
+                    // length-prefixed string there and written again unchanged, still encrypted.
+                    if (data.Type == FileType.HTML || data.Type == FileType.MHTML || data.Type == FileType.WORD)
                     {
                         reader = new BinaryReader(sourceFile, Encoding.GetEncoding(data.EnCode));
                         byte[] bytes = new byte[1024];
@@ -218,7 +218,6 @@ namespace LawSearchSystem.Core
                     }
                     else
                     {
-                        sourceFile.Seek(readFilePos, SeekOrigin.Begin);
                         reader = new BinaryReader(sourceFile, Encoding.GetEncoding(data.EnCode));
                         string temp = reader.ReadString();
                         writer.Write(temp);

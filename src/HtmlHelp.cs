@@ -210,6 +210,7 @@ namespace LawSearchSystem.Core
             {
                 fileData.Path = savePath + "\\" + filePath.Substring(filePath.LastIndexOf("\\") + 1);
             }
+            fileData.Type = FileDataHelper.GetFileType(fileData.Path);
             // Title is the file name without folder or extension, e.g. "D:\x\法规.doc" gives "法规".
             fileData.Title = fileData.Path.Substring(fileData.Path.LastIndexOf("\\") + 1, fileData.Path.LastIndexOf(".") - fileData.Path.LastIndexOf("\\") - 1);
 
@@ -416,7 +417,7 @@ namespace LawSearchSystem.Core
         /// <returns></returns>
         public static Dictionary<string, FileData> CreatHtmlData(ProgressForm progressForm)
         {
-            string htmlDataPath =AppDomain.CurrentDomain.BaseDirectory + ConfigManager.GetValue("HtmlPath").Substring(1);
+            string htmlDataPath = Application.StartupPath + ConfigManager.GetValue("HtmlPath");
             currentCount = 0;
             Progress = progressForm;
             progressForm.Maximum = GetFileCountInit(htmlDataPath);
@@ -527,6 +528,7 @@ namespace LawSearchSystem.Core
              // e.g. 1024 + 5000 gives the next start at 6024.
              fileData.BeginPos = seek;
              fileData.Path = filePath;
+             fileData.Type = FileDataHelper.GetFileType(filePath);
              fileData.Title = filePath.Substring(filePath.LastIndexOf("\\") + 1, filePath.LastIndexOf(".") - filePath.LastIndexOf("\\") - 1);
              fileData.Length = htmlLength;
              seek = seek + htmlLength;
@@ -598,9 +600,7 @@ namespace LawSearchSystem.Core
                  {
                      System.IO.Directory.CreateDirectory(savePath);
                  }
-                 // OpenOrCreate does not truncate, so a shorter new file leaves trailing bytes of
-                 // an older one.
-                 fs = new FileStream(savePath + "\\" + htmlName, FileMode.OpenOrCreate, FileAccess.Write);
+                 fs = new FileStream(savePath + "\\" + htmlName, FileMode.Create, FileAccess.Write);
                  sw = new StreamWriter(fs, code);
                  sw.Write(htmlPath);
                  sw.Flush();

@@ -44,6 +44,8 @@ namespace LawSearchSystem.Core.Index
             var fileData = new FileData
             {
                 Type = GetFileType(strPath),
+                Title = file.Name.Split(char.Parse("."))[0],
+                Time = file.LastWriteTime,
                 Path = strPath
             };
 

@@ -30,12 +30,15 @@ public class RuleTests
     public void Import_takes_year_and_state_from_the_folder_and_drops_files_outside()
     {
         string dir = Sample.Clean("single");
-        string file = Sample.Write(dir + "\\法规.txt", "正文");
+        string file = Sample.Write(dir + "\\法规.txt", Sample.LawText);
+        HtmlHelp.ConvertToHtml(file, 0, Sample.HtmlDir + "\\失效废止文件\\2009", new ProgressForm());
+        Sample.Write(file, "正文");
 
         FileData repealed = Assert.Single(HtmlHelp.ConvertToHtml(file, 0, Sample.HtmlDir + "\\失效废止文件\\2009", new ProgressForm()));
         FileData noYear = Assert.Single(HtmlHelp.ConvertToHtml(file, 0, Sample.HtmlDir + "\\政策法规\\旧版", new ProgressForm()));
 
         Assert.Equal(new object[] { "法规", 2009, 0 }, new object[] { repealed.Title, repealed.Time.Year, repealed.State });
+        Assert.EndsWith("正文<br />&nbsp;</body> \r\n</HTML>", File.ReadAllText(repealed.Path, Sample.GB));
         Assert.Equal(new[] { 1, 1 }, new[] { noYear.Time.Year, noYear.State });
         Assert.Empty(HtmlHelp.ConvertToHtml(file, 0, dir + "\\other", new ProgressForm()));
         Assert.Equal(new[] { true, true, false, false }, new[] { ".doc", ".html", ".DOC", ".mhtml" }.Select(HtmlHelp.CheckFileType));
@@ -59,14 +62,25 @@ public class RuleTests
     [Fact]
     public void Data_file_entries_lie_end_to_end_and_merge_exactly()
     {
-        Sample.Import();
+        List<FileData> imported = Sample.Import();
         string data = Sample.Dir + "\\Data\\html.dat";
+        Func<string, FileData, byte[]> entry = (file, f) => File.ReadAllBytes(file).Skip((int)f.BeginPos).Take((int)f.Length).ToArray();
 
-        var packed = HtmlHelp.CreatHtmlData(new ProgressForm()).Values.OrderBy(f => f.BeginPos).ToList();
+        Dictionary<string, FileData> packed = HtmlHelp.CreatHtmlData(new ProgressForm());
 
-        Assert.Equal("劳动合同,合同法,旧合同条例,通知", Titles(packed));
-        Assert.Equal(1024, packed[0].BeginPos);
-        Assert.Equal(packed.Skip(1).Select(f => f.BeginPos).Append(new FileInfo(data).Length), packed.Select(f => f.BeginPos + f.Length));
+        var entries = imported.Select(f => packed[f.Path]).OrderBy(f => f.BeginPos).ToList();
+        Assert.Equal("劳动合同,合同法,旧合同条例,通知", Titles(entries));
+        Assert.Equal(1024, entries[0].BeginPos);
+        Assert.Equal(entries.Skip(1).Select(f => f.BeginPos).Append(new FileInfo(data).Length), entries.Select(f => f.BeginPos + f.Length));
+        using (var reader = new BinaryReader(File.OpenRead(data)))
+        {
+            foreach (FileData text in entries.Where(f => !f.Path.EndsWith(".doc")))
+            {
+                reader.BaseStream.Position = text.BeginPos;
+                reader.ReadString();
+                Assert.Equal(text.BeginPos + text.Length, reader.BaseStream.Position);
+            }
+        }
 
         long end = new FileInfo(data).Length;
         BinaryFileCopy.WritToBinary(data, end, "追加的文本", "gb2312");
@@ -74,20 +88,13 @@ public class RuleTests
         Assert.Equal(new FileInfo(data).Length - end, ((byte[])BinaryFileCopy.ReadFromBinary(end, 1, "gb2312")).Length);
 
         string dir = Sample.Clean("merge");
-        string source = dir + "\\source.dat";
-        File.WriteAllBytes(source, Enumerable.Repeat((byte)'x', 100).ToArray());
-        BinaryFileCopy.WritToBinary(source, 100, "合并的文本", "gb2312");
-        var entries = new List<FileData>
-        {
-            new FileData { Type = FileType.MHTML, BeginPos = 0, Length = 100, EnCode = "gb2312" },
-            new FileData { Type = FileType.TXT, BeginPos = 100, EnCode = "gb2312" }
-        };
-        BinaryFileCopy.MergeFile(dir + "\\merged.dat", source, entries, 0);
-        Assert.Equal(new long[] { 0, 100 }, entries.Select(f => f.BeginPos));
-        Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(dir + "\\merged.dat"));
+        var before = entries.Select(f => entry(data, f)).ToList();
+        BinaryFileCopy.MergeFile(dir + "\\merged.dat", data, entries, 1);
+        Assert.Equal(1024, entries[0].BeginPos);
+        Assert.Equal(before, entries.Select(f => entry(dir + "\\merged.dat", f)));
 
-        Assert.True(new BinaryFileCopy(source).Copy(dir, "copy.dat"));
-        Assert.Equal(File.ReadAllBytes(source), File.ReadAllBytes(dir + "\\copy.dat"));
+        Assert.True(new BinaryFileCopy(data).Copy(dir, "copy.dat"));
+        Assert.Equal(File.ReadAllBytes(data), File.ReadAllBytes(dir + "\\copy.dat"));
         Assert.False(new BinaryFileCopy(dir + "\\none.dat").Copy(dir, "copy.dat"));
     }
 
@@ -132,6 +139,8 @@ public class RuleTests
         Assert.Equal(new[] { dir + "\\c.html", dir + "\\x\\b.txt" }, withContent.Select(f => f.Path).OrderBy(p => p));
         Assert.Equal("乙\n", withContent.Single(f => f.Type == FileType.TXT).Content);
         Assert.Equal(new[] { "b", "c" }, withoutContent.Select(f => f.Title).OrderBy(t => t));
+        Assert.Equal(new[] { "b", "c" }, withContent.Select(f => f.Title).OrderBy(t => t));
+        Assert.All(withContent, f => Assert.Equal(File.GetLastWriteTime(f.Path), f.Time));
         Assert.All(withoutContent, f => Assert.Equal("", f.Content));
         Assert.Equal(new[] { dir + "\\c.html", dir + "\\x\\b.txt" }, new FileDataHelper().GetFileNameList(dir).OrderBy(p => p));
     }
