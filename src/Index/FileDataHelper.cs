@@ -378,9 +378,9 @@ namespace LawSearchSystem.Core.Index
             {
                 for (int j = 0; j < times; j++)//每个关键字在摘要中显示的次数
                 {
-                    // The search begins after the previous window's end, so hits do not repeat.
-                    // The first search starts at startIndex + 1.
-                    pos = content.IndexOf(keys[i], endPos + 1);//indexOf返回值介于 0 和 length-1 之间
+                    // The search begins after the previous window's end, but not past the end of
+                    // the content, so hits do not repeat. The first search starts at startIndex + 1.
+                    pos = content.IndexOf(keys[i], Math.Min(endPos + 1, content.Length));//indexOf返回值介于 0 和 length-1 之间
                     if (pos == -1 || (pos > content.Length))
                     {
                         // When no further hit is found, the window resets and the loop moves on to

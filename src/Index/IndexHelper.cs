@@ -155,9 +155,7 @@ namespace LawSearchSystem.Core.Index
                 }
                 fd = new FileData();
                 fd = fdh.GetFileData(item, null);
-                // Only title, content, path and time are stored here, with time as yyyyMMdd. The
-                // search methods read more fields than these.
-                AddDocument(writer, fd.Title, fd.Content, fd.Path, fd.Time);
+                AddDocument(fd, writer);
 
             }
 
@@ -365,17 +363,6 @@ namespace LawSearchSystem.Core.Index
             writer.AddDocument(doc);
         }
 
-        private static void AddDocument(IndexWriter writer, string title, string content, string path, DateTime time)
-        {
-            string _time = time.ToString("yyyyMMdd", DateTimeFormatInfo.InvariantInfo);
-            Document doc = new Document();
-            doc.Add(new Field(TITLE, title, Field.Store.YES, Field.Index.TOKENIZED));
-            doc.Add(new Field(CONTENT, content, Field.Store.YES, Field.Index.TOKENIZED));
-            doc.Add(new Field(PATH, path, Field.Store.YES, Field.Index.TOKENIZED));
-            doc.Add(new Field(TIME, _time, Field.Store.YES, Field.Index.TOKENIZED));
-            writer.AddDocument(doc);
-        }
-
 
         /// <summary> 
         /// 删除指定的文档(写模式)。
@@ -404,6 +391,7 @@ namespace LawSearchSystem.Core.Index
                 return null;
             }
             string queryString = this.GetQueryString(key, CONTENT);
+            _keys = new string[] { key };
             return SearchIndex(queryString);
         }
 
@@ -508,7 +496,7 @@ namespace LawSearchSystem.Core.Index
                 queryString += "+state:[" + (int)FileState.Deleted + " TO " + (int)FileState.CurValid + "]";
 
             }
-
+            _keys = new string[] { title };
             return SearchIndex(queryString);
         }
 
@@ -531,6 +519,7 @@ namespace LawSearchSystem.Core.Index
                 queryString += "+state:[" + (int)FileState.Deleted + " TO " + (int)FileState.CurValid + "]";
 
             }
+            this.UpdateKeys(null, titles);
             return SearchIndex(queryString);
         }
 
@@ -1326,6 +1315,7 @@ namespace LawSearchSystem.Core.Index
                 // short path.
                 if (!fileInfo.Name.Equals(titleInput))
                 {
+                    info = null;
                     continue;
                 }
                 info.Summary = FileDataHelper.GenerateSummary(hits.Doc(i).Get(CONTENT), _keys, 3, info.Title.Length);
@@ -1490,6 +1480,12 @@ namespace LawSearchSystem.Core.Index
                 list.Add(fd);
                 this.Index(list);
                 return;
+            }
+            // A record without text, as the searches hand them out, takes it from its file as
+            // Index does.
+            if (string.IsNullOrEmpty(fd.Content) && File.Exists(fd.Path))
+            {
+                fd.Content = new FileDataHelper().GetFileData(fd.Path, null).Content;
             }
             try
             {

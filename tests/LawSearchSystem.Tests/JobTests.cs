@@ -97,6 +97,7 @@ public class JobTests
 
         Assert.Null(ih.Searcher(law.ID));
         Assert.Equal(4, ih.SearchALL().Count);
+        Assert.Equal(again.ID, Assert.Single(ih.Searcher(new[] { "违约" })).ID);
         ih.Delete(again.ID);
         Assert.Null(ih.Searcher(again.ID));
         Assert.Equal(3, ih.SearchALL().Count);

@@ -8,9 +8,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using LawSearchSystem.Core;
 using LawSearchSystem.Core.Extract;
 using LawSearchSystem.Core.Index;
-using Lucene.Net.Analysis.Standard;
-using Lucene.Net.QueryParsers;
-using Lucene.Net.Search;
 using Xunit;
 
 /// <summary>The rules, branches and error paths that the jobs rest on.</summary>
@@ -157,12 +154,8 @@ public class RuleTests
         fromFolder.Index();
 
         Assert.True(fromFolder.Exist());
-        var searcher = new IndexSearcher(dir);
-        Hits hits = searcher.Search(new QueryParser("content", new StandardAnalyzer()).Parse("+content:\"违 约\""),
-            new Sort(new[] { new SortField("time", SortField.LONG, true) }));
-        Assert.Equal(1, hits.Length());
-        Assert.Equal(source + "\\2010\\甲.txt", hits.Doc(0).Get("path"));
-        searcher.Close();
+        FileData found = Assert.Single(fromFolder.Searcher(new[] { "违约" }));
+        Assert.Equal(new[] { "甲", source + "\\2010\\甲.txt" }, new[] { found.Title, found.Path });
 
         var ih = new IndexHelper(Sample.Clean("index3"));
         var fd = new FileData { Title = "甲", Path = source + "\\2010\\甲.txt", Time = new DateTime(2012, 1, 1) };
@@ -174,6 +167,7 @@ public class RuleTests
         Assert.Equal("乙", Assert.Single(ih.SearchLatestView(10)).Title);
         ih.ClearLatestView();
         Assert.Empty(ih.SearchLatestView(10));
+        Assert.Equal("乙", Assert.Single(ih.Searcher(new[] { "违约" })).Title);
 
         Assert.False(IndexHelper.Exist(dir + "\\none"));
         Assert.Equal(new[] { "docs\\12\\a.doc", "" }, new[] { "D:\\lib\\docs\\12\\a.doc", "a\\b.doc" }.Select(IndexHelper.GetShortPath));
@@ -200,6 +194,9 @@ public class RuleTests
         Assert.Equal("合同法", Titles(ih.Searcher("违约")));
         Assert.Equal("通知", Titles(ih.Searcher(2012L)));
         Assert.Equal("通知", Titles(ih.SearchIndex("+title:\"通 知\"")));
+        Assert.All(ih.Searcher("违约").Concat(ih.Searcher2("", "合同", 0)).Concat(ih.Searcher2("", keys, 1)), f => Assert.NotEmpty(f.Summary));
+        Assert.Equal("合同法", ih.SearchByDIR("政策法规\\2010\\合同法.html").Title);
+        Assert.Null(ih.SearchByDIR("政策法规\\2010\\合同.html"));
 
         ih.Add(new FileData { Title = "删除的合同", Path = "x", Area = "北京", Flag = (int)FileFlag.Delete });
         Assert.Equal(new[] { 5, 4, 5, 4 }, new[] { ih.SearchALL(), ih.SearchALL(false), ih.SearchALLGuidAndTitle(), ih.SearchALLGuidAndTitle(false) }.Select(l => l.Count));
@@ -216,7 +213,7 @@ public class RuleTests
 
         Assert.Equal(new string('甲', 10) + "违约" + new string('乙', 10) + "..." + new string('乙', 10) + "违约" + new string('丙', 10) + "...",
             FileDataHelper.GenerateSummary(text, new[] { "违约" }, 3, 0));
-        Assert.Equal(new string('丙', 10) + "结尾...", FileDataHelper.GenerateSummary(text, new[] { "结尾" }, 1, 0));
+        Assert.Equal(new string('丙', 10) + "结尾...", FileDataHelper.GenerateSummary(text, new[] { "结尾" }, 3, 0));
         Assert.Equal("短文", FileDataHelper.GenerateSummary("短文", new[] { "违约" }, 3, 0));
         Assert.Equal("", FileDataHelper.GenerateSummary(text, null, 3, 0));
     }
