@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Xml;
 
 namespace LawSearchSystem.Core
@@ -107,7 +108,7 @@ namespace LawSearchSystem.Core
                 xmldoc.Load(filePath);
                 root = xmldoc.DocumentElement;
                 {
-                    foreach (XmlNode item in root.ChildNodes)
+                    foreach (XmlNode item in root.ChildNodes.Cast<XmlNode>().ToList())
                     {
                         DelBookMark(item.ChildNodes, oldPath);
                     }
@@ -128,15 +129,16 @@ namespace LawSearchSystem.Core
         /// <param name="oldPath"></param>
         public static void DelBookMark(XmlNodeList xnList, string oldPath)
         {
-            foreach (XmlNode item in xnList)
+            // The list is walked as a copy, so removing an entry does not end the walk of its
+            // folder.
+            foreach (XmlNode item in xnList.Cast<XmlNode>().ToList())
             {
                 if (item.Name == "nodeTag")
                 {
                     if (item.InnerXml == oldPath)
                     {
                         // Removes the whole bookmark entry (the nodeTag's parent), not just the
-                        // tag. Returning at once matters because the list being enumerated was
-                        // just changed.
+                        // tag, whose list holds no other bookmark.
                         item.ParentNode.ParentNode.RemoveChild(item.ParentNode);
                         return;
                     }

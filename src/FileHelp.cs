@@ -47,7 +47,12 @@ namespace LawSearchSystem.Core
         /// <param name="toTn">目标节点</param>
         public static void MoveFiles(TreeNodeCollection nodes, TreeNode toTn)
         {
-            foreach (TreeNode fromTn in nodes)
+            // The nodes are cut before the walk, as a cut in the tree does, so each is added to
+            // toTn once, and a moved folder holds no old document to take its folder from.
+            TreeNode[] fromTns = new TreeNode[nodes.Count];
+            nodes.CopyTo(fromTns, 0);
+            nodes.Clear();
+            foreach (TreeNode fromTn in fromTns)
             {
                 //移动子文件
                 TreeNode tn = MoveSingleFile(fromTn, toTn);
@@ -99,21 +104,27 @@ namespace LawSearchSystem.Core
             // paths[1], the guid.
             paths = fromTn.Tag.ToString().Split(new string[1] { "|$" }, StringSplitOptions.RemoveEmptyEntries);
             string fromPath = paths[0];
-            // The target directory is that of toTn's first child, as for folders above.
-            string[] toPaths = toTn.Nodes[0].Tag.ToString().Split(new string[1] { "|$" }, StringSplitOptions.RemoveEmptyEntries);
-            string path = toPaths[0];
-            path = path.Substring(0, path.LastIndexOf(@"\") + 1) + fromPath.Substring(fromPath.LastIndexOf(@"\") + 1);
+            // The target directory, year and state are those of toTn's first document; a folder
+            // that holds none gives its directory from the tree, and the file keeps its own year
+            // and state.
+            string[] toPaths = toTn.Nodes.Count == 0 ? null : toTn.Nodes[0].Tag.ToString().Split(new string[1] { "|$" }, StringSplitOptions.RemoveEmptyEntries);
+            string toDir = null == toPaths ? GetFolder(toTn) : toPaths[0].Substring(0, toPaths[0].LastIndexOf(@"\"));
+            string path = toDir + fromPath.Substring(fromPath.LastIndexOf(@"\"));
 
             try
             {
                 //通过tag Guid获取FileData
                 FileData fromFD = ih.Searcher(new Guid(paths[1]));
-                FileData toFD = ih.Searcher(new Guid(toPaths[1]));
                 fromFD.Path = path;
-                fromFD.Time = toFD.Time;
-                // The index entry is updated before File.Move runs.
-                ih.Update(fromFD);
+                if (null != toPaths)
+                {
+                    FileData toFD = ih.Searcher(new Guid(toPaths[1]));
+                    fromFD.Time = toFD.Time;
+                    fromFD.State = toFD.State;
+                }
+                // The file is moved first, so the index takes the text from its new path.
                 File.Move(fromPath, path);
+                ih.Update(fromFD);
 
                 // The tag is rewritten in the same "path|$guid" form so later moves and deletes
                 // can split it again.
@@ -127,6 +138,20 @@ namespace LawSearchSystem.Core
                 // Returns null so callers skip adding the node.
                 return null;
             }
+        }
+
+        /// <summary>
+        /// The folder a node stands for: the tree mirrors the folders below HtmlPath (root,
+        /// category, year, as TreeHelp.InitTreeView builds it).
+        /// </summary>
+        private static string GetFolder(TreeNode tn)
+        {
+            string folder = "";
+            for (; null != tn.Parent; tn = tn.Parent)
+            {
+                folder = "\\" + tn.Text + folder;
+            }
+            return Application.StartupPath + ConfigManager.GetValue("HtmlPath") + folder;
         }
 
         /// <summary>

@@ -135,9 +135,10 @@ namespace LawSearchSystem.Core
         public void UpdateViewTime(Guid id)
         {
             int historyLen = Length;
-            // At exactly MAX_SIZE entries the oldest element, the first in view order, is removed
-            // before appending, which keeps the count at MAX_SIZE.
-            if (historyLen == MAX_SIZE)
+            // At exactly MAX_SIZE entries a new id removes the oldest element, the first in view
+            // order, before appending, which keeps the count at MAX_SIZE; an id already listed
+            // moves to the end as below.
+            if (historyLen == MAX_SIZE && !GetHistoryList().Exists(h => h.ID == id))
             {
                 List<HistoryInfo> lsHistoryInfos = GetHistoryList();
                 DeleteHistoryInfo(lsHistoryInfos[0].ID);

@@ -106,9 +106,9 @@ namespace LawSearchSystem.Core.Extract
 
                 words += result.Substring(iStart, iEnd - iStart);
                 words += " ";
-                // Together with the loop's increment, this skips four characters, which is exactly
-                // "[n] " for a one-digit count.
-                iStart = iEnd + 3;
+                // Together with the loop's increment, this skips past the "] " that ends "[n] ",
+                // whatever the count's digits.
+                iStart = result.IndexOf("] ", iEnd) + 1;
             }
             return words;
         }

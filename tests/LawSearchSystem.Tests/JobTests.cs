@@ -197,6 +197,7 @@ public class JobTests
 
         var view = new TreeView();
         view.Nodes.Add(root);
+        law.Remove();
         FileHelp.MoveFile(view, law, Sample.Child(valid, "2012"));
         Assert.True(File.Exists(target));
         Assert.False(File.Exists(Sample.HtmlDir + "\\政策法规\\2010\\合同法.html"));
@@ -205,8 +206,28 @@ public class JobTests
         Assert.Equal(target + "|$" + id, law.Tag);
         Assert.Same(law, view.SelectedNode);
         Assert.Contains(law, Sample.Child(valid, "2012").Nodes.Cast<TreeNode>());
+        Assert.Equal(id, Assert.Single(ih.Searcher(new[] { "违约" })).ID);
+
+        // A repealed document among valid ones, then into a folder that holds no document, then a
+        // whole year folder into the other category, each cut first as the program does.
+        TreeNode repealed = Sample.Child(Sample.Child(root, "失效废止文件"), "2008").Nodes[0];
+        Func<TreeNode, FileData> record = node => ih.Searcher(new Guid(node.Tag.ToString().Split('$')[1]));
+        repealed.Remove();
+        FileHelp.MoveFile(view, repealed, Sample.Child(valid, "2012"));
+        Assert.Equal(new[] { 1, 2012 }, new[] { record(repealed).State, record(repealed).Time.Year });
+        repealed.Remove();
+        FileHelp.MoveFile(view, repealed, Sample.Child(valid, "2010"));
+        Assert.Equal(Sample.HtmlDir + "\\政策法规\\2010\\旧合同条例.html", record(repealed).Path);
+        TreeNode year = Sample.Child(valid, "2012");
+        year.Remove();
+        FileHelp.MoveFile(view, year, Sample.Child(root, "失效废止文件"));
+        string moved2012 = Sample.HtmlDir + "\\失效废止文件\\2012\\";
+        Assert.Equal(new[] { "劳动合同.html", "合同法.html", "通知.doc" }.Select(f => moved2012 + f),
+            year.Nodes.Cast<TreeNode>().Select(n => record(n).Path).OrderBy(p => p));
+        Assert.All(year.Nodes.Cast<TreeNode>(), n => Assert.True(File.Exists(record(n).Path)));
+
         Assert.True(FileHelp.DelSingleFile(law));
-        Assert.False(File.Exists(target));
+        Assert.False(File.Exists(moved2012 + "合同法.html"));
         Assert.Null(ih.Searcher(id));
     }
 
@@ -230,14 +251,17 @@ public class JobTests
         string file = Sample.Dir + "\\Data\\xml\\bookMark.xml";
         File.WriteAllText(file, "<rootNode><subNode><nodeName>收藏</nodeName><nodeTag></nodeTag>"
             + "<subNode><nodeName>甲</nodeName><nodeTag>a.html</nodeTag></subNode>"
-            + "<subNode><nodeName>乙</nodeName><nodeTag>b.html</nodeTag></subNode></subNode></rootNode>");
+            + "<subNode><nodeName>乙</nodeName><nodeTag>b.html</nodeTag></subNode>"
+            + "<subNode><nodeName>旧</nodeName><nodeTag></nodeTag><subNode><nodeName>乙</nodeName><nodeTag>b.html</nodeTag></subNode></subNode>"
+            + "</subNode></rootNode>");
 
         Assert.True(BookMarkHelp.IsFileExit());
         BookMarkHelp.EditPathInit("a.html", "c.html");
         BookMarkHelp.DelBookMarkInit("b.html");
 
         Assert.Equal("<rootNode><subNode><nodeName>收藏</nodeName><nodeTag></nodeTag>"
-            + "<subNode><nodeName>甲</nodeName><nodeTag>c.html</nodeTag></subNode></subNode></rootNode>",
+            + "<subNode><nodeName>甲</nodeName><nodeTag>c.html</nodeTag></subNode>"
+            + "<subNode><nodeName>旧</nodeName><nodeTag></nodeTag></subNode></subNode></rootNode>",
             File.ReadAllText(file).Replace("\r", "").Replace("\n", "").Replace(" ", ""));
     }
 
@@ -372,6 +396,7 @@ public class JobTests
 
         Assert.Equal("合同法[1] 责任[1] 遵守[0] 承担[0] 违约[0] ", KeyWord.GetMaxKey(text));
         Assert.Equal("合同法 责任 遵守 承担 违约 ", KeyWord.GetMaxKey2(text));
+        Assert.Equal("遵守 合同 ", KeyWord.GetMaxKey2(string.Concat(Enumerable.Repeat("我们应当遵守合同。", 11))));
     }
 
     [Fact]

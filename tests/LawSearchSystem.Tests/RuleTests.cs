@@ -312,6 +312,8 @@ public class RuleTests
 
         Assert.Equal(ids.Skip(1), history.GetHistoryList().Select(h => h.ID));
         Assert.Equal(HistoryHelp.MAX_SIZE, new HistoryHelp(path).Length);
+        history.UpdateViewTime(ids[50]);
+        Assert.Equal(ids.Skip(1).Where(i => i != ids[50]).Append(ids[50]), history.GetHistoryList().Select(h => h.ID));
         Assert.True(history.DeleteHistoryInfo(ids[5]));
         Assert.False(history.DeleteHistoryInfo(ids[0]));
         history.DeleteALLHistoryInfo();
