@@ -84,13 +84,13 @@ namespace LawSearchSystem.Core
                 try
                 {
                     // The target directory comes from the tag of toTn's first child. If toTn has
-                    // no children or that tag is missing, it falls back to HtmlPath plus
-                    // toTn.Text.
+                    // no children or that tag is missing, it falls back to the folder the tree
+                    // gives toTn.
                     paths = toTn.Nodes[0].Tag.ToString().Split(new string[1] { "|$" }, StringSplitOptions.RemoveEmptyEntries);
                 }
                 catch (Exception)
                 {
-                    paths = new string[] { Application.StartupPath + ConfigManager.GetValue("HtmlPath") + "\\" + toTn.Text };
+                    paths = new string[] { GetFolder(toTn) };
                 }
                 string toPath = paths[0] + "\\" + fromTn.Text;
                 if (!Directory.Exists(toPath))
