@@ -294,7 +294,6 @@ namespace LawSearchSystem.Core.Index
             _summary = "";
             _area = string.Empty;
 
-            this._time = DateTime.Now;
             _createTime = DateTime.Now;
             _latestViewTime = new DateTime(1950, 1, 1);
             _state = 0;
@@ -325,7 +324,6 @@ namespace LawSearchSystem.Core.Index
             _summary = summary;
             _area = string.Empty;
             _state = 0;
-            _time = DateTime.Now;
             _createTime = DateTime.Now;
             _latestViewTime = new DateTime(1950, 1, 1);
             _enCode = "";
@@ -362,7 +360,6 @@ namespace LawSearchSystem.Core.Index
             _summary = summary;
             _area = string.Empty;
             _state = 0;
-            _time = DateTime.Now;
             _createTime = DateTime.Now;
             _latestViewTime = new DateTime(1950, 1, 1);
             _enCode = "";

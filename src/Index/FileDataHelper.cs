@@ -44,7 +44,7 @@ namespace LawSearchSystem.Core.Index
             var fileData = new FileData
             {
                 Type = GetFileType(strPath),
-                Title = file.Name.Split(char.Parse("."))[0],
+                Title = System.IO.Path.GetFileNameWithoutExtension(file.Name),
                 Time = file.LastWriteTime,
                 Path = strPath
             };
@@ -82,7 +82,7 @@ namespace LawSearchSystem.Core.Index
             var fileData = new FileData
             {
                 Type = GetFileType(strPath),
-                Title = file.Name.Split(char.Parse("."))[0],
+                Title = System.IO.Path.GetFileNameWithoutExtension(file.Name),
                 Time = file.LastWriteTime,
                 Path = strPath,
                 Content = ""
@@ -100,9 +100,9 @@ namespace LawSearchSystem.Core.Index
         {
             FileInfo file = new FileInfo(path);
             string[] nameParts = file.Name.Split(char.Parse("."));
-            // The second dot-separated part is taken as the extension. For example, "law.v2.doc"
-            // yields "V2", which maps to OTHER.
-            string strTail = nameParts.Length > 1 ? nameParts[1] : string.Empty;
+            // The last dot-separated part is taken as the extension. For example, "law.v2.doc"
+            // yields "DOC", which maps to WORD.
+            string strTail = nameParts.Length > 1 ? nameParts[nameParts.Length - 1] : string.Empty;
             FileType fileType = FileType.OTHER;
 
             if (!string.IsNullOrEmpty(strTail))
@@ -225,18 +225,22 @@ namespace LawSearchSystem.Core.Index
 
                     TreeNode tn = new TreeNode((directoryinfo.Name).ToString());//加载文件名称
                     tn.Tag = ((directoryinfo.Name).ToString());//文件路径
-                    // The child is filled before it is added, so the leaf test later sees its
-                    // final child count.
+                    // The child is filled before it is added, and a folder that holds no listed
+                    // file is left out, so every leaf is a file.
                     GetFileInfo(filePath + "\\" + (directoryinfo.Name).ToString(), tn);
-                    node.Nodes.Add(tn);
+                    if (0 != tn.Nodes.Count)
+                    {
+                        node.Nodes.Add(tn);
+                    }
 
                 }
                 //添加文件到节点
                 foreach (FileInfo fileinfo in Directory.GetFiles("*.html"))
                 {
                     TreeNode fc = new TreeNode();
-                    // The extension is cut at its last occurrence: "x.html" gives "x".
-                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".html"));
+                    // The extension is cut at its last occurrence, in any case: "x.html" and
+                    // "x.HTML" give "x".
+                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".html", StringComparison.OrdinalIgnoreCase));
                     fc.Tag = filePath + "\\" + fileinfo.Name;
                     node.Nodes.Add(fc);
                 }
@@ -244,7 +248,7 @@ namespace LawSearchSystem.Core.Index
                 foreach (FileInfo fileinfo in Directory.GetFiles("*.doc"))
                 {
                     TreeNode fc = new TreeNode();
-                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".doc"));
+                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".doc", StringComparison.OrdinalIgnoreCase));
                     fc.Tag = filePath + "\\" + fileinfo.Name;
                     node.Nodes.Add(fc);
                 }
@@ -252,7 +256,7 @@ namespace LawSearchSystem.Core.Index
                 foreach (FileInfo fileinfo in Directory.GetFiles("*.txt"))
                 {
                     TreeNode fc = new TreeNode();
-                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".txt"));
+                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".txt", StringComparison.OrdinalIgnoreCase));
                     fc.Tag = filePath + "\\" + fileinfo.Name;
                     node.Nodes.Add(fc);
                 }
@@ -260,7 +264,7 @@ namespace LawSearchSystem.Core.Index
                 foreach (FileInfo fileinfo in Directory.GetFiles("*.mhtml"))
                 {
                     TreeNode fc = new TreeNode();
-                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".mhtml"));
+                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".mhtml", StringComparison.OrdinalIgnoreCase));
                     fc.Tag = filePath + "\\" + fileinfo.Name;
                     node.Nodes.Add(fc);
                 }
@@ -283,8 +287,8 @@ namespace LawSearchSystem.Core.Index
             if (null == tn) return;;
             foreach (TreeNode subt in tn.Nodes)
             {
-                // Any node without children is treated as a file. An empty folder node passes just
-                // its name, GetFileData then returns null, and that null is added to the list.
+                // Any node without children is a file, since GetFileInfo leaves out folders that
+                // hold none.
                 if (subt.Nodes.Count != 0)
                 {
                     GetFileDataList(subt);
@@ -378,9 +382,9 @@ namespace LawSearchSystem.Core.Index
             {
                 for (int j = 0; j < times; j++)//每个关键字在摘要中显示的次数
                 {
-                    // The search begins after the previous window's end, but not past the end of
-                    // the content, so hits do not repeat. The first search starts at startIndex + 1.
-                    pos = content.IndexOf(keys[i], Math.Min(endPos + 1, content.Length));//indexOf返回值介于 0 和 length-1 之间
+                    // The search begins at the previous window's end, but not past the end of the
+                    // content, so hits do not repeat. The first search starts at startIndex.
+                    pos = content.IndexOf(keys[i], Math.Min(endPos, content.Length));//indexOf返回值介于 0 和 length-1 之间
                     if (pos == -1 || (pos > content.Length))
                     {
                         // When no further hit is found, the window resets and the loop moves on to

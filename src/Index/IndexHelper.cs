@@ -271,59 +271,66 @@ namespace LawSearchSystem.Core.Index
 
             FileData fileDataTemp;
 
-            //批量索引。
-            foreach (FileData fd in fileDataSet)
+            // The writer is closed even when a record fails, so its write lock is released.
+            try
             {
-                // Names containing "~$" are Office owner or temp files. These, and paths that no
-                // longer exist, are skipped.
-                if (-1 != fd.Path.IndexOf("~$") || !File.Exists(fd.Path))
+                //批量索引。
+                foreach (FileData fd in fileDataSet)
                 {
-                    continue;
+                    // Names containing "~$" are Office owner or temp files. These, and paths that no
+                    // longer exist, are skipped.
+                    if (-1 != fd.Path.IndexOf("~$") || !File.Exists(fd.Path))
+                    {
+                        continue;
+                    }
+                    fileDataTemp = null;
+                    try
+                    {
+                        // The file is first read with its recorded encoding. If that fails, for
+                        // example because the encoding name is unknown, it is read again with a null
+                        // encoding.
+                        fileDataTemp = fdh.GetFileData(fd.Path, Encoding.GetEncoding(fd.EnCode));
+                    }
+                    catch (Exception)
+                    {
+                        fileDataTemp = fdh.GetFileData(fd.Path, null);
+                    }
+
+                    // Content comes from the file itself, while all metadata is taken from the
+                    // incoming record. This keeps ID, state, times and flag unchanged across a
+                    // rebuild.
+                    fileDataTemp.BeginPos = fd.BeginPos;
+                    fileDataTemp.ID = fd.ID;
+                    fileDataTemp.Length = fd.Length;
+                    fileDataTemp.State = fd.State;
+                    fileDataTemp.Area = fd.Area;
+                    fileDataTemp.Title = fd.Title;
+                    fileDataTemp.Time = fd.Time;
+                    fileDataTemp.Length = fd.Length;
+                    fileDataTemp.TAG = fd.TAG;
+                    fileDataTemp.Note = fd.Note;
+                    // The encoding name is trimmed before storage, so stored values carry no padding.
+                    fileDataTemp.EnCode = fd.EnCode.Trim();
+                    fileDataTemp.Group = fd.Group;
+
+                    fileDataTemp.CreateTime = fd.CreateTime;
+                    fileDataTemp.LatestViewTime = fd.LatestViewTime;
+                    fileDataTemp.Flag = fd.Flag;
+
+                    AddDocument(fileDataTemp, writer);
+                    // This uses the shared static Progress. When no form was set, the getter creates a
+                    // new one.
+                    Progress.Text = "更新索引中(" + currentCount + "/" + totalCount + ")";
+                    Progress.Value1 = currentCount;
+                    currentCount++;
+
                 }
-                fileDataTemp = null;
-                try
-                {
-                    // The file is first read with its recorded encoding. If that fails, for
-                    // example because the encoding name is unknown, it is read again with a null
-                    // encoding.
-                    fileDataTemp = fdh.GetFileData(fd.Path, Encoding.GetEncoding(fd.EnCode));
-                }
-                catch (Exception)
-                {
-                    fileDataTemp = fdh.GetFileData(fd.Path, null);
-                }
-
-                // Content comes from the file itself, while all metadata is taken from the
-                // incoming record. This keeps ID, state, times and flag unchanged across a
-                // rebuild.
-                fileDataTemp.BeginPos = fd.BeginPos;
-                fileDataTemp.ID = fd.ID;
-                fileDataTemp.Length = fd.Length;
-                fileDataTemp.State = fd.State;
-                fileDataTemp.Area = fd.Area;
-                fileDataTemp.Title = fd.Title;
-                fileDataTemp.Time = fd.Time;
-                fileDataTemp.Length = fd.Length;
-                fileDataTemp.TAG = fd.TAG;
-                fileDataTemp.Note = fd.Note;
-                // The encoding name is trimmed before storage, so stored values carry no padding.
-                fileDataTemp.EnCode = fd.EnCode.Trim();
-                fileDataTemp.Group = fd.Group;
-
-                fileDataTemp.CreateTime = fd.CreateTime;
-                fileDataTemp.LatestViewTime = fd.LatestViewTime;
-                fileDataTemp.Flag = fd.Flag;
-
-                AddDocument(fileDataTemp, writer);
-                // This uses the shared static Progress. When no form was set, the getter creates a
-                // new one.
-                Progress.Text = "更新索引中(" + currentCount + "/" + totalCount + ")";
-                Progress.Value1 = currentCount;
-                currentCount++;
-
+                writer.Optimize();
             }
-            writer.Optimize();
-            writer.Close();
+            finally
+            {
+                writer.Close();
+            }
         }
 
 
@@ -1109,6 +1116,7 @@ namespace LawSearchSystem.Core.Index
             }
             catch (Exception e)
             {
+                searcher.Close();
                 return null;
             }
 
@@ -1496,8 +1504,13 @@ namespace LawSearchSystem.Core.Index
             }
             catch (Exception e)
             {
-                // Any failure to write is reported as another process holding the index, and only
-                // the original message is kept.
+                // The writer is closed first, so its write lock is released. Any failure to write
+                // is reported as another process holding the index, and only the original message
+                // is kept.
+                if (null != writer)
+                {
+                    writer.Close();
+                }
                 throw new Exception("写索引出现异常：已有一个进程在写索引。详细信息：" + e.Message);
             }
         }

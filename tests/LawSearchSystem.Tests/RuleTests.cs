@@ -106,7 +106,7 @@ public class RuleTests
         Assert.Equal("gb2312", TextHelper.GetFileCode(doc).BodyName);
         Assert.Equal("", TextHelper.Txt2Text(dir + "\\none.txt"));
         Assert.Equal("正文", TextHelper.HTMLString2Text("<script>var a;</script><style>p{}</style><p>正文</p>"));
-        Assert.Equal(new[] { FileType.HTML, FileType.OTHER, FileType.MHTML, FileType.EXCEL, FileType.OTHER },
+        Assert.Equal(new[] { FileType.HTML, FileType.WORD, FileType.MHTML, FileType.EXCEL, FileType.OTHER },
             new[] { "a.HTM", "law.v2.doc", "a.mhtml", "a.xls", "a" }.Select(FileDataHelper.GetFileType).ToArray());
         Assert.Equal(new[] { FileType.WORD, FileType.OTHER }, new[] { "word", "nothing" }.Select(FileDataHelper.GetFileType2).ToArray());
 
@@ -129,17 +129,19 @@ public class RuleTests
         string dir = Sample.Clean("lists");
         Sample.Write(dir + "\\x\\b.txt", "乙");
         Sample.Write(dir + "\\c.html", "<p>丙</p>");
+        Directory.CreateDirectory(dir + "\\empty");
+        string[] paths = { dir + "\\c.html", dir + "\\x\\b.txt" };
 
         var withContent = new FileDataHelper().GetFileDataSet(dir);
         var withoutContent = new FileDataHelper().GetFileDataSetWithoutContents(dir);
 
-        Assert.Equal(new[] { dir + "\\c.html", dir + "\\x\\b.txt" }, withContent.Select(f => f.Path).OrderBy(p => p));
+        Assert.Equal(paths, withContent.Select(f => f.Path).OrderBy(p => p));
         Assert.Equal("乙\n", withContent.Single(f => f.Type == FileType.TXT).Content);
         Assert.Equal(new[] { "b", "c" }, withoutContent.Select(f => f.Title).OrderBy(t => t));
         Assert.Equal(new[] { "b", "c" }, withContent.Select(f => f.Title).OrderBy(t => t));
         Assert.All(withContent, f => Assert.Equal(File.GetLastWriteTime(f.Path), f.Time));
         Assert.All(withoutContent, f => Assert.Equal("", f.Content));
-        Assert.Equal(new[] { dir + "\\c.html", dir + "\\x\\b.txt" }, new FileDataHelper().GetFileNameList(dir).OrderBy(p => p));
+        Assert.Equal(paths, new FileDataHelper().GetFileNameList(dir).OrderBy(p => p));
     }
 
     [Fact]
@@ -168,6 +170,17 @@ public class RuleTests
         ih.ClearLatestView();
         Assert.Empty(ih.SearchLatestView(10));
         Assert.Equal("乙", Assert.Single(ih.Searcher(new[] { "违约" })).Title);
+
+        // The constructors that take a time keep it and leave Note null; such a record fails, and
+        // the index stays writable.
+        var noNote = new FileData("丙", "", "", fd.Path, FileType.TXT, fd.Time);
+        Assert.Equal(new[] { fd.Time, fd.Time, fd.Time }, new[] { noNote, new FileData("丙", "", "", fd.Path, FileType.TXT, fd.Time, ""),
+            new FileData(Guid.NewGuid(), 0, 0, "丙", "", "", fd.Path, FileType.TXT, fd.Time, "") }.Select(f => f.Time));
+        Assert.ThrowsAny<Exception>(() => ih.Add(noNote));
+        Assert.ThrowsAny<Exception>(() => fromFolder.Index(new List<FileData> { noNote }));
+        ih.Add(new FileData { Title = "丁", Path = fd.Path });
+        fromFolder.Add(fd);
+        Assert.Equal(new[] { 2, 1 }, new[] { ih, fromFolder }.Select(i => i.Searcher(new[] { "违约" }).Count));
 
         Assert.False(IndexHelper.Exist(dir + "\\none"));
         Assert.Equal(new[] { "docs\\12\\a.doc", "" }, new[] { "D:\\lib\\docs\\12\\a.doc", "a\\b.doc" }.Select(IndexHelper.GetShortPath));
