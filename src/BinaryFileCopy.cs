@@ -29,20 +29,19 @@ namespace LawSearchSystem.Core
                 return false;
             }
 
-            if (!File.Exists(despath))
+            if (!Directory.Exists(despath))
             {
-                // The directory is the part of despath before its last backslash; a despath with
-                // no backslash gives -1 and Substring throws.
-                int j = despath.LastIndexOf("\\");
-                string dir = despath.Substring(0, j);
-                Directory.CreateDirectory(dir);
+                // despath is the directory the copy goes into, so it is made when missing.
+                Directory.CreateDirectory(despath);
             }
+            FileStream sourceFile = null;
+            FileStream despathFile = null;
             try
             {
-                FileStream sourceFile = new FileStream(filepath, FileMode.Open, FileAccess.Read);
+                sourceFile = new FileStream(filepath, FileMode.Open, FileAccess.Read);
                 // The output file is despath joined with filename, so despath is used as a
                 // directory here.
-                FileStream despathFile = new FileStream(despath + "\\" + filename, FileMode.Create, FileAccess.Write);
+                despathFile = new FileStream(despath + "\\" + filename, FileMode.Create, FileAccess.Write);
                 byte[] temp = new byte[1024];
                 int length = 0;
 
@@ -52,14 +51,16 @@ namespace LawSearchSystem.Core
                     despathFile.Write(temp, 0, length);
                 }
 
-                sourceFile.Close();
-                despathFile.Close();
-
                 return true;
             }
             catch (IOException e)
             {
                 throw new IOException(e.Message);
+            }
+            finally
+            {
+                if (despathFile != null) despathFile.Close();
+                if (sourceFile != null) sourceFile.Close();
             }
         }
 
@@ -104,14 +105,14 @@ namespace LawSearchSystem.Core
                 int totalLenth = 0;
                 if (strType == "string")
                 {
-                    // The offset is taken before the write, so the difference from the length
+                    // The offset is taken before the write, so the difference from the position
                     // afterwards is the byte count of the length-prefixed encrypted string,
-                    // prefix included.
+                    // prefix included, also where it overwrites part of an existing file.
                     long beginWriter = despathFile.Position;
                     string str = ReadTxt(fileName, Encoding.GetEncoding(ecode));
                     str = new Encrypt().EncryptStr(str);
                     writer.Write(str);
-                    totalLenth = (int)(despathFile.Length - beginWriter);
+                    totalLenth = (int)(despathFile.Position - beginWriter);
                 }
                 else if (strType == "byte")
                 {
@@ -170,11 +171,12 @@ namespace LawSearchSystem.Core
             {
                 sourceFile = new FileStream(filePath, FileMode.Open, FileAccess.Read);
                 despathFile = new FileStream(sourcePath, FileMode.Append, FileAccess.Write);
-                // A flag of 1 moves the write position to byte 1024 before anything is added;
+                // A flag of 1 moves the write position of a destination shorter than 1024 bytes to
+                // byte 1024 before anything is added, and a longer one is added to at its end;
                 // every other flag value starts at the stream's current position.
                 if (flag == 1)//增量索引合并
                 {
-                    despathFile.Seek(1024, SeekOrigin.Begin);
+                    despathFile.Seek(Math.Max(1024, despathFile.Length), SeekOrigin.Begin);
                 }
                 long savePos = despathFile.Length;
                 foreach (FileData data in fileList)

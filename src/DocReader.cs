@@ -89,10 +89,11 @@ namespace LawSearchSystem.Core
             try
             {
                 object NullObj = System.Reflection.Missing.Value;
-                // Acts on Word's active document. With wdPromptToSaveChanges, Word asks before
-                // discarding unsaved changes.
-                object SaveObj = WdSaveOptions.wdPromptToSaveChanges;
+                // Acts on Word's active document and discards unsaved changes, since the hidden
+                // Word could not show a prompt. doc is cleared, so quit does not close it again.
+                object SaveObj = WdSaveOptions.wdDoNotSaveChanges;
                 ((_Document)app.ActiveDocument).Close(ref SaveObj, ref NullObj, ref NullObj);
+                doc = null;
             }
             catch (Exception)
             {

@@ -291,26 +291,26 @@ namespace LawSearchSystem.Core
             foreach (System.IO.DirectoryInfo d in Dir.GetDirectories())
             {
                 // Depth counts folders below a category root; only the year folder (depth 1) is
-                // entered and anything deeper is reported and skipped.
+                // entered and anything deeper is reported and skipped. Each folder counts one
+                // level down and back up, so a skipped folder leaves the next ones their depth.
                 dirDeapath++;
 
                 if (dirDeapath < 2)
                 {
                     MoreFileConvert(filePath + "\\" + d.Name.ToString(), savePath + "\\" + d.Name.ToString());
-                    dirDeapath--;
                 }
                 else
                 {
                     MessageBox.Show(filePath + "  文件夹下存在错误的文件夹   " + d.Name.ToString() + "，请注意导入窗体上的路径提示！", "错误提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
+                dirDeapath--;
             }
 
             System.IO.FileInfo[] files = Dir.GetFiles();
             foreach (System.IO.FileInfo f in files)
             {
-                // Reset to 1 so sibling folders visited later still see the year-folder depth.
-                dirDeapath = 1;
-                if (CheckFileType(f.Extension))
+                // The extension is compared in lower case, as SingleFileConvert reads it.
+                if (CheckFileType(f.Extension.ToLower()))
                 {
                     SingleFileConvert(filePath + "\\" + f.Name, savePath);
                 }
@@ -471,7 +471,7 @@ namespace LawSearchSystem.Core
 
                  foreach (System.IO.FileInfo f in Dir.GetFiles())
                  {
-                     if (CheckFileType(f.Extension))
+                     if (CheckFileType(f.Extension.ToLower()))
                      {
                          FileData fileData = WriteToBinary(filePath + "\\" + f.Name, saveHtmlPath);
                          if (fileData != null)
@@ -757,9 +757,7 @@ namespace LawSearchSystem.Core
             }
             catch (Exception ex)
             {
-                // Nulling these skips the cleanup in finally, so on failure Word is left running.
-                WordDoc = null;
-                WordApp = null;
+                // The cleanup in finally closes the document and quits Word on failure too.
                 LogHelp.WriteLog("HtmlOutPutWord():"+ex.Message);
                 throw new Exception(ex.Message);
             }
@@ -802,10 +800,10 @@ namespace LawSearchSystem.Core
             //生成的html文件地址
             string htmlPath = htmlModel;
             //写入Html文件
-            htmlPath = htmlPath.Replace("titleModel", savePath.Substring(savePath.LastIndexOf("\\") + 1, savePath.LastIndexOf(".") - savePath.LastIndexOf("\\") - 1));
-            // Replaces every "content" in the template, including any in the title already
-            // substituted.
+            // The body goes in first, while "content" stands only there, so a title holding the
+            // word keeps it.
             htmlPath = htmlPath.Replace("content", strTxt);
+            htmlPath = htmlPath.Replace("titleModel", savePath.Substring(savePath.LastIndexOf("\\") + 1, savePath.LastIndexOf(".") - savePath.LastIndexOf("\\") - 1));
             //保存html文件
             try
             {

@@ -8,16 +8,6 @@ namespace LawSearchSystem.Core
 {
     public class TextHelper
     {
-        #region 定义
-        //无BOM的UTF-8 EF BB BF
-        private static string NO_CODE = "20da20";
-        //UTF-8 3C 68 65 61
-        private static string UTF8 = "da3c68";
-        //GB2312 3C 21 44 4F
-        private static string GB2312 = "3c21444f";
-
-        #endregion
-
         #region 文件转换
         /// <summary>
         /// 读取Word文档的文本内容；
@@ -52,8 +42,7 @@ namespace LawSearchSystem.Core
             }
             catch (Exception ex)
             {
-                doc = null;
-                msWordApp = null;
+                // The references are kept, so finally closes the document and quits Word.
                 throw new Exception(ex.Message);
             }
             finally
@@ -105,10 +94,11 @@ namespace LawSearchSystem.Core
             {
                 code = Encoding.GetEncoding("GB2312");
             }
+            StreamReader sr = null;
             try
             {
                 FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read);
-                StreamReader sr = new StreamReader(fs, code);
+                sr = new StreamReader(fs, code);
                 sr.BaseStream.Seek(0, SeekOrigin.Begin);
                 context = "";
                 string line = sr.ReadLine();
@@ -119,12 +109,15 @@ namespace LawSearchSystem.Core
                     context = context + line + "\n";
                     line = sr.ReadLine();
                 }
-                sr.Close();
             }
             catch (Exception ex)
             {
                 Console.WriteLine(ex.Message.ToString());
                 return string.Empty;
+            }
+            finally
+            {
+                if (sr != null) sr.Close();
             }
             return context;
         }
@@ -217,29 +210,17 @@ namespace LawSearchSystem.Core
         {
             //读文件的源代码编码是GB2312
             Encoding code = Encoding.GetEncoding("GB2312");
-            // Opened before the try, so a missing or locked file throws to the caller instead of
-            // falling back to GB2312.
-            BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open));
-            byte[] bch = new byte[4];
-            //读字符文件编码
-            StringBuilder codeChars = new StringBuilder();
+            // Opened for reading before the try, so a missing or locked file throws to the caller
+            // instead of falling back to GB2312.
+            BinaryReader br = new BinaryReader(File.Open(filePath, FileMode.Open, FileAccess.Read));
             try
             {
                 //定位文件流从开头开始
                 br.BaseStream.Seek(0, SeekOrigin.Begin);
-                //读取头四个字符
-                br.Read(bch, 0, 4);
-
-                for (int i = 0; i < 4; i++)
-                {
-                    //转换为16进制保存再字符串中
-                    codeChars.Append(Convert.ToString(bch[i], 16));
-                }
-                // Only the UTF8 signature switches the result; every other header keeps GB2312.
-                if (codeChars.ToString().Equals(UTF8))
-                {
-                    code = Encoding.UTF8;
-                }
+                // A file whose bytes are all valid UTF-8, with or without the EF BB BF mark, is
+                // UTF-8; GB2312 text is not valid UTF-8 and keeps GB2312.
+                new UTF8Encoding(false, true).GetString(br.ReadBytes((int)br.BaseStream.Length));
+                code = Encoding.UTF8;
             }
             catch
             {

@@ -69,6 +69,8 @@ namespace LawSearchSystem.Core
                             continue;
                         }
 
+                        // A file's folder is made when the archive holds no entry for it.
+                        Directory.CreateDirectory(Path.GetDirectoryName(fileName));
                         streamWriter = File.Create(fileName);
 
                         // Copies the current entry in 2048-byte chunks. Read returns 0 at the end
@@ -97,8 +99,8 @@ namespace LawSearchSystem.Core
             }
             catch (Exception)
             {
-
-
+                // A wrong password, a damaged archive or a write error reaches the caller.
+                throw;
             }
             finally
             {

@@ -35,7 +35,8 @@ namespace LawSearchSystem.Core
             {
                 // The trailing "/" marks this entry as a directory. Empty folders are kept in the
                 // archive this way.
-                entry = new ZipEntry(Path.Combine(ParentFolderName, Path.GetFileName(FolderToZip) + "/"));
+                // Names are joined with "/" as zip entries need, whatever the system's separator.
+                entry = new ZipEntry(ParentFolderName + Path.GetFileName(FolderToZip) + "/");
                 s.PutNextEntry(entry);
                 s.Flush();
 
@@ -48,7 +49,7 @@ namespace LawSearchSystem.Core
                     byte[] buffer = new byte[fs.Length];
                     fs.Read(buffer, 0, buffer.Length);
                     // Example: folder "laws" at the root gives the entry "laws/a.doc".
-                    entry = new ZipEntry(Path.Combine(ParentFolderName, Path.GetFileName(FolderToZip) + "/" + Path.GetFileName(file)));
+                    entry = new ZipEntry(ParentFolderName + Path.GetFileName(FolderToZip) + "/" + Path.GetFileName(file));
 
                     entry.DateTime = DateTime.Now;
                     entry.Size = fs.Length;
@@ -93,7 +94,7 @@ namespace LawSearchSystem.Core
             folders = Directory.GetDirectories(FolderToZip);
 
             foreach (string folder in folders)
-                if (!ZipFileDictory(folder, s, Path.Combine(ParentFolderName, Path.GetFileName(FolderToZip))))
+                if (!ZipFileDictory(folder, s, ParentFolderName + Path.GetFileName(FolderToZip) + "/"))
                 {
 
                     return false;
@@ -121,10 +122,17 @@ namespace LawSearchSystem.Core
             s.SetLevel(6);
             s.Password = Password;
             // An empty parent name makes the selected folder itself the top-level entry in the
-            // archive.
-            bool res = ZipFileDictory(FolderToZip, s, "");
-            s.Finish();
-            s.Close();
+            // archive. The archive is closed even when a folder cannot be read.
+            bool res = false;
+            try
+            {
+                res = ZipFileDictory(FolderToZip, s, "");
+            }
+            finally
+            {
+                s.Finish();
+                s.Close();
+            }
 
             return res;
 

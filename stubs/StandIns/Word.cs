@@ -11,7 +11,7 @@ namespace Microsoft.Office.Interop.Word
 {
     public enum WdSaveFormat { wdFormatHTML = 8, wdFormatWebArchive = 9 }
 
-    public enum WdSaveOptions { wdPromptToSaveChanges = -2 }
+    public enum WdSaveOptions { wdDoNotSaveChanges = 0 }
 
     public enum WdReplace { wdReplaceAll = 2 }
 

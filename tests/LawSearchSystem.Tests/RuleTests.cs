@@ -40,6 +40,13 @@ public class RuleTests
         Assert.Empty(HtmlHelp.ConvertToHtml(file, 0, dir + "\\other", new ProgressForm()));
         Assert.Equal(new[] { true, true, false, false }, new[] { ".doc", ".html", ".DOC", ".mhtml" }.Select(HtmlHelp.CheckFileType));
         Assert.Equal("a&nbsp;&lt;b&gt;&amp;<br />&quot;&nbsp;", HtmlHelp.FormatToHTML("a <b>&\n\""));
+
+        // A file in a category root and an upper-case extension, then the other category's years.
+        string root = Sample.Clean("import2");
+        Sample.Write(root + "\\政策法规\\说明.txt", "说明");
+        Sample.Write(root + "\\政策法规\\2011\\大写.TXT", "正文");
+        Sample.Write(root + "\\失效废止文件\\2008\\旧法.txt", "正文");
+        Assert.Equal("大写,旧法,说明", Titles(HtmlHelp.ConvertToHtml(root, 1, "", new ProgressForm())));
     }
 
     [Fact]
@@ -89,10 +96,22 @@ public class RuleTests
         BinaryFileCopy.MergeFile(dir + "\\merged.dat", data, entries, 1);
         Assert.Equal(1024, entries[0].BeginPos);
         Assert.Equal(before, entries.Select(f => entry(dir + "\\merged.dat", f)));
+        long dataEnd = new FileInfo(data).Length;
+        BinaryFileCopy.MergeFile(data, dir + "\\merged.dat", entries, 1);
+        Assert.Equal(dataEnd, entries[0].BeginPos);
+        Assert.Equal(before, entries.Select(f => entry(data, f)));
 
-        Assert.True(new BinaryFileCopy(data).Copy(dir, "copy.dat"));
-        Assert.Equal(File.ReadAllBytes(data), File.ReadAllBytes(dir + "\\copy.dat"));
+        Assert.True(new BinaryFileCopy(data).Copy(dir + "\\new", "copy.dat"));
+        Assert.Equal(File.ReadAllBytes(data), File.ReadAllBytes(dir + "\\new\\copy.dat"));
         Assert.False(new BinaryFileCopy(dir + "\\none.dat").Copy(dir, "copy.dat"));
+        // A text entry written over the start of an existing file counts the bytes it wrote.
+        int written = new BinaryFileCopy().Copy(Sample.Write(dir + "\\a.txt", "正文"), dir + "\\new\\copy.dat", 0, 1024, FileMode.Open, "string", -1, "gb2312");
+        using (var reader = new BinaryReader(File.OpenRead(dir + "\\new\\copy.dat")))
+        {
+            reader.BaseStream.Position = 1024;
+            reader.ReadString();
+            Assert.Equal(1024 + written, reader.BaseStream.Position);
+        }
     }
 
     [Fact]
@@ -100,9 +119,11 @@ public class RuleTests
     {
         string dir = Sample.Clean("text");
         File.WriteAllText(dir + "\\u.html", "\r\n<html>中文</html>", new UTF8Encoding(false));
+        File.WriteAllText(dir + "\\bom.txt", "中文", new UTF8Encoding(true));
+        File.WriteAllText(dir + "\\plain.txt", "中文", new UTF8Encoding(false));
         string doc = Sample.Write(dir + "\\d.doc", "一\v二\r\n三");
 
-        Assert.Equal(Encoding.UTF8, TextHelper.GetFileCode(dir + "\\u.html"));
+        Assert.All(new[] { "u.html", "bom.txt", "plain.txt" }, f => Assert.Equal(Encoding.UTF8, TextHelper.GetFileCode(dir + "\\" + f)));
         Assert.Equal("gb2312", TextHelper.GetFileCode(doc).BodyName);
         Assert.Equal("", TextHelper.Txt2Text(dir + "\\none.txt"));
         Assert.Equal("正文", TextHelper.HTMLString2Text("<script>var a;</script><style>p{}</style><p>正文</p>"));
@@ -355,7 +376,7 @@ public class RuleTests
         using (var zip = new ZipOutputStream(File.Create(dir + "/evil.zip")))
         {
             zip.Password = "secret";
-            foreach (string name in new[] { "../outside.txt", "inside.txt" })
+            foreach (string name in new[] { "../outside.txt", "inside.txt", "sub/b.txt" })
             {
                 zip.PutNextEntry(new ZipEntry(name));
                 zip.Write(new byte[] { 65 }, 0, 1);
@@ -365,7 +386,9 @@ public class RuleTests
         UnZipClass.UnZip(dir + "/evil.zip", dir + "/out", "secret");
 
         Assert.Equal("A", File.ReadAllText(dir + "/out/inside.txt"));
+        Assert.Equal("A", File.ReadAllText(dir + "/out/sub/b.txt"));
         Assert.False(File.Exists(dir + "/outside.txt"));
+        Assert.ThrowsAny<Exception>(() => UnZipClass.UnZip(dir + "/evil.zip", dir + "/wrong", "wrong"));
     }
 
     [Fact]
