@@ -164,11 +164,11 @@ namespace LawSearchSystem.Core
             {
                 string[] paths = tn.Tag.ToString().Split(new string[1] { "|$" }, StringSplitOptions.RemoveEmptyEntries);
                 string path = paths[0];
-                // The index entry is removed first, then the file. An exception in either step
-                // returns false.
-                ih.Delete(new Guid(paths[1]));
-
+                // The file is removed first, then the index entry, so a file that cannot be
+                // deleted keeps its entry. An exception in either step returns false.
                 File.Delete(path);
+
+                ih.Delete(new Guid(paths[1]));
 
                 
                 return true;

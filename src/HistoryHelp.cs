@@ -271,11 +271,11 @@ namespace LawSearchSystem.Core
                         Progress.Invoke(new AsyncCallback(GetHistoryListCallback), new object[] { iar });
                         return;
                     }
-                    else if (!Progress.IsHandleCreated)
+                    else if (!Progress.IsHandleCreated && System.Threading.SpinWait.SpinUntil(() => Progress.IsHandleCreated, 1000))
                     {
-                        // Spins until the form's window handle exists, because Invoke needs one.
-                        while (!Progress.IsHandleCreated)
-                        { }
+                        // Waits up to a second for the form's window handle, because Invoke needs
+                        // one; a form that gets none (never shown, or closed) has no window and is
+                        // disposed below.
                         Progress.Invoke(new AsyncCallback(GetHistoryListCallback), new object[] { iar });
                         return;
                     }
@@ -294,7 +294,6 @@ namespace LawSearchSystem.Core
             catch (Exception)
             {
                 System.Threading.Thread.Sleep(1000);
-                Progress.Invoke(new AsyncCallback(GetHistoryListCallback), new object[] { iar });
             }
         } 
     }

@@ -143,7 +143,9 @@ namespace LawSearchSystem.Core
             DeleteFiles(OUTPUT_PATH, true);
             // Writes one GB2312 HTML file per page into OUTPUT_PATH and sets Url to the first
             // page. All files and subfolders in OUTPUT_PATH have already been cleared above.
-            // Returns false only for the "not found" case.
+            // Returns false only for the "not found" case. The keywords go into a copy of the
+            // prefix, so each call names its pages afresh.
+            string filePrifix = this.filePrifix;
             string keysEtend = "";
             int pageCount = 0;
             int count = 0;
@@ -187,18 +189,21 @@ namespace LawSearchSystem.Core
 
                 // Keywords are joined with commas and no trailing comma. {"合同","违约"} appends
                 // "合同,违约" to filePrifix, so the pages are named "搜索_合同,违约1.html",
-                // "搜索_合同,违约2.html", and so on.
+                // "搜索_合同,违约2.html", and so on. In the page names a character that a file
+                // name cannot hold, a path separator among them, becomes "_", so every page stays
+                // in OUTPUT_PATH.
                 for (int wordCount = 0; keyWords != null && wordCount < keyWords.Length; wordCount++)
                 {
+                    string fileWord = string.Join("_", keyWords[wordCount].Split(Path.GetInvalidFileNameChars())).Replace('\\', '_');
                     if (wordCount + 1 != keyWords.Length)
                     {
-                        filePrifix += keyWords[wordCount] + ",";
+                        filePrifix += fileWord + ",";
                         keysEtend += keyWords[wordCount] + ",";
 
                     }
                     else
                     {
-                        filePrifix += keyWords[wordCount];
+                        filePrifix += fileWord;
                         keysEtend += keyWords[wordCount];
                     }
                 }
@@ -584,8 +589,9 @@ namespace LawSearchSystem.Core
 
         private const int MAX_TITLE_LENGTH = 200;
         /// <summary>
-        /// Prefix of every generated page name; CreateStaticFiles appends the keywords to it.
+        /// Prefix of every generated page name; CreateStaticFiles appends the keywords to a copy
+        /// of it.
         /// </summary>
-        private string filePrifix = "搜索_";
+        private readonly string filePrifix = "搜索_";
     }
 }

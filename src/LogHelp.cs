@@ -72,9 +72,8 @@ namespace LawSearchSystem.Core
                 fs = new FileStream(sFileName, FileMode.OpenOrCreate, FileAccess.Write);
                 sw = new StreamWriter(fs, Encoding.GetEncoding("GB2312"));
                 sw.BaseStream.Seek(0, SeekOrigin.End);
-                // hh is the 12-hour clock, so morning and afternoon stamps look alike, and the
-                // entry follows the stamp with no separator.
-                sw.WriteLine(("\r\n" + DateTime.Now.ToString("yyMMddhhmmss")) + strLog);
+                // HH is the 24-hour clock, and the entry follows the stamp with no separator.
+                sw.WriteLine(("\r\n" + DateTime.Now.ToString("yyMMddHHmmss")) + strLog);
                 sw.Close();
                 fs.Close();
             }

@@ -186,7 +186,7 @@ namespace LawSearchSystem.Core
 			this.Name = "ProgressForm";
 			this.ShowInTaskbar = false;
 			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-			this.Text = "ProgressForm";
+			base.Text = "ProgressForm";
 			this.TransparencyKey = System.Drawing.SystemColors.Control;
 			this.ResumeLayout(false);
 

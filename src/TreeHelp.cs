@@ -713,12 +713,12 @@ namespace LawSearchSystem.Core
 
                 XmlElement nodeTag = textdoc.CreateElement("nodeTag");
 
-                // InnerXml parses the text as markup. Node text or a tag containing "<" or "&"
-                // will fail or change the structure.
-                nodeName.InnerXml = node.Text;
+                // InnerText stores the text as text, so "<" or "&" in a node's text or tag is
+                // escaped and XMLToTree reads it back unchanged.
+                nodeName.InnerText = node.Text;
                 if (node.Tag != null)
                 {
-                    nodeTag.InnerXml = node.Tag.ToString();
+                    nodeTag.InnerText = node.Tag.ToString();
                 }
 
                 subNode.AppendChild(nodeName);
@@ -749,8 +749,8 @@ namespace LawSearchSystem.Core
             foreach (XmlNode xn in node.ChildNodes)
             {
                 TreeNode tn = new TreeNode();
-                tn.Text = xn.ChildNodes[0].InnerXml;
-                tn.Tag = xn.ChildNodes[1].InnerXml;
+                tn.Text = xn.ChildNodes[0].InnerText;
+                tn.Tag = xn.ChildNodes[1].InnerText;
                 tn.ImageKey = "close";
 
                 // TransXML adds the rebuilt node as a child of tn and returns tn, so Nodes[0]
@@ -773,19 +773,19 @@ namespace LawSearchSystem.Core
             {
                 if (nodede.Name == "nodeName")
                 {
-                    subNode.Text = nodede.InnerXml;
+                    subNode.Text = nodede.InnerText;
                 }
                 else if (nodede.Name == "nodeTag")
                 {
-                    subNode.Tag = nodede.InnerXml;
+                    subNode.Tag = nodede.InnerText;
 
-                    if (nodede.InnerXml != "")
+                    if (nodede.InnerText != "")
                     {
                         try
                         {
                             // A tag that is not a Guid, or that has no matching document, throws
                             // here and the exception is ignored. The node keeps its default image.
-                            Guid id=new Guid(nodede.InnerXml);
+                            Guid id=new Guid(nodede.InnerText);
                             FileData data=mt.Searcher(id);
                             subNode.ImageKey = data.Path.Substring(data.Path.LastIndexOf(".") + 1);
                         }
@@ -825,14 +825,11 @@ namespace LawSearchSystem.Core
                     }
                     else
                     {
-                        if (!Progress.IsHandleCreated)
+                        // A form without a window handle is waited for up to a second, then the
+                        // callback is re-invoked on its thread. One that gets none (never shown,
+                        // or closed) has no window and is disposed here.
+                        if (!Progress.IsHandleCreated && SpinWait.SpinUntil(() => Progress.IsHandleCreated, 1000))
                         {
-                            // This busy-waits on the UI thread until the form's window handle
-                            // exists, then re-invokes the callback.
-                            while (!Progress.IsHandleCreated)
-                            {
-                            }
-
                             Progress.Invoke(new AsyncCallback(ExportDataCallback), new object[] { iar });
                             return;
                         }
@@ -849,7 +846,6 @@ namespace LawSearchSystem.Core
             catch (Exception)
             {
                 Thread.Sleep(1000);
-                Progress.Invoke(new AsyncCallback(ExportDataCallback), new object[] { iar });
             }
         }
 

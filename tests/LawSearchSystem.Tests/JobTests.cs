@@ -134,6 +134,11 @@ public class JobTests
         Assert.Equal(new[] { 2, 1 }, new[] { first, second }.Select(p => p.Split(new[] { "<table" }, StringSplitOptions.None).Length - 1));
         Assert.Contains(hits[2].ID + ",合同", second);
         Assert.False(File.Exists(dir + "\\搜索_合同3.html"));
+
+        // A second search names its pages by its own keys; separators in a key stay out of the names.
+        Assert.True(pages.CreateStaticFiles(hits, 2, new[] { "..\\违约/责任" }));
+        Assert.Equal("搜索_.._违约_责任1.html", pages.Url);
+        Assert.Contains("搜索_.._违约_责任2.html", File.ReadAllText(dir + "\\" + pages.Url, Sample.GB));
     }
 
     [Fact]
@@ -173,6 +178,7 @@ public class JobTests
         TreeNode root = holder.Nodes.Add("政策法规");
         TreeNode year = root.Nodes.Add("2010");
         year.Nodes.Add(TreeHelp.CreatNode("合同法", "a.html|$1", "html"));
+        year.Nodes.Add(TreeHelp.CreatNode("<劳动&合同>", "b&c.html|$2", "html"));
         string file = Sample.Clean("treexml") + "\\tree.xml";
 
         TreeHelp.TreeToXML(holder.Nodes, file);
@@ -183,6 +189,7 @@ public class JobTests
         Assert.Equal("政策法规", back.Text);
         TreeNode leaf = Sample.Child(Sample.Child(back, "2010"), "合同法");
         Assert.Equal("a.html|$1", leaf.Tag);
+        Assert.Equal("b&c.html|$2", Sample.Child(Sample.Child(back, "2010"), "<劳动&合同>").Tag);
     }
 
     [Fact]

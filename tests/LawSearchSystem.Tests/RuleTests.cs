@@ -430,7 +430,13 @@ public class RuleTests
         IndexHelper.ExportDataCallback(null);
         TreeHelp.InitTreeView(list, "default", 0, "全部", forms[2]);
         TreeHelp.ExportDataCallback(null);
+        // Forms never shown have no window handle to wait for.
+        var hidden = new[] { new ProgressForm(), new ProgressForm() };
+        TreeHelp.InitTreeView(list, "default", 0, "全部", hidden[0]);
+        TreeHelp.ExportDataCallback(null);
+        new HistoryHelp(Sample.Clean("history") + "\\history.xml").GetHistoryList(hidden[1]);
+        HistoryHelp.GetHistoryListCallback(null);
 
-        Assert.All(forms, f => Assert.True(f.IsDisposed));
+        Assert.All(forms.Concat(hidden), f => Assert.True(f.IsDisposed));
     }
 }

@@ -372,8 +372,9 @@ namespace Ixsavo.Controls
 
         protected virtual void PaintProgress(Graphics g)
         {
-            // Values below 0.05 draw no fill at all, whatever Minimum is.
-            if (value < 0.05f) return;
+            // Values less than 0.05 above Minimum draw no fill at all, since the fill would have
+            // no width or height.
+            if (value - minimum < 0.05f) return;
 
             RectangleF rect = (RectangleF)ClientRectangle;
             rect.Width -= 1;
