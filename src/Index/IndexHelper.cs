@@ -271,7 +271,8 @@ namespace LawSearchSystem.Core.Index
 
             FileData fileDataTemp;
 
-            // The writer is closed even when a record fails, so its write lock is released.
+            // A record that fails aborts the writer, which releases its write lock and leaves
+            // the index as it was.
             try
             {
                 //批量索引。
@@ -327,10 +328,12 @@ namespace LawSearchSystem.Core.Index
                 }
                 writer.Optimize();
             }
-            finally
+            catch (Exception)
             {
-                writer.Close();
+                writer.Abort();
+                throw;
             }
+            writer.Close();
         }
 
 
@@ -1504,12 +1507,12 @@ namespace LawSearchSystem.Core.Index
             }
             catch (Exception e)
             {
-                // The writer is closed first, so its write lock is released. Any failure to write
+                // The writer is aborted first, so its write lock is released. Any failure to write
                 // is reported as another process holding the index, and only the original message
                 // is kept.
                 if (null != writer)
                 {
-                    writer.Close();
+                    writer.Abort();
                 }
                 throw new Exception("写索引出现异常：已有一个进程在写索引。详细信息：" + e.Message);
             }

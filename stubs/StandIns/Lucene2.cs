@@ -132,6 +132,12 @@ namespace Lucene.Net.Index
         {
             writer.Dispose();
         }
+
+        /// <summary>Closes the writer without committing what it did since it was opened.</summary>
+        public void Abort()
+        {
+            writer.Rollback();
+        }
     }
 
     public class IndexModifier

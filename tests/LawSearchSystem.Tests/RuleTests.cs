@@ -193,7 +193,7 @@ public class RuleTests
         Assert.Equal("乙", Assert.Single(ih.Searcher(new[] { "违约" })).Title);
 
         // The constructors that take a time keep it and leave Note null; such a record fails, and
-        // the index stays writable.
+        // the index stays as it was and writable.
         var noNote = new FileData("丙", "", "", fd.Path, FileType.TXT, fd.Time);
         Assert.Equal(new[] { fd.Time, fd.Time, fd.Time }, new[] { noNote, new FileData("丙", "", "", fd.Path, FileType.TXT, fd.Time, ""),
             new FileData(Guid.NewGuid(), 0, 0, "丙", "", "", fd.Path, FileType.TXT, fd.Time, "") }.Select(f => f.Time));
@@ -201,7 +201,7 @@ public class RuleTests
         Assert.ThrowsAny<Exception>(() => fromFolder.Index(new List<FileData> { noNote }));
         ih.Add(new FileData { Title = "丁", Path = fd.Path });
         fromFolder.Add(fd);
-        Assert.Equal(new[] { 2, 1 }, new[] { ih, fromFolder }.Select(i => i.Searcher(new[] { "违约" }).Count));
+        Assert.Equal(new[] { 2, 2 }, new[] { ih, fromFolder }.Select(i => i.Searcher(new[] { "违约" }).Count));
 
         Assert.False(IndexHelper.Exist(dir + "\\none"));
         Assert.Equal(new[] { "docs\\12\\a.doc", "" }, new[] { "D:\\lib\\docs\\12\\a.doc", "a\\b.doc" }.Select(IndexHelper.GetShortPath));
