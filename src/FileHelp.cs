@@ -13,7 +13,7 @@ namespace LawSearchSystem.Core
         /// <summary>
         /// One index helper shared for the application's lifetime.
         /// </summary>
-        private static IndexHelper ih = new IndexHelper(Application.StartupPath + ConfigManager.GetIndexDirectory());
+        private static IndexHelper indexHelper = new IndexHelper(Application.StartupPath + ConfigManager.GetIndexDirectory());
 
         #region 剪切，复制，粘贴
 
@@ -114,17 +114,17 @@ namespace LawSearchSystem.Core
             try
             {
                 //通过tag Guid获取FileData
-                FileData fromFD = ih.Searcher(new Guid(paths[1]));
+                FileData fromFD = indexHelper.Searcher(new Guid(paths[1]));
                 fromFD.Path = path;
                 if (null != toPaths)
                 {
-                    FileData toFD = ih.Searcher(new Guid(toPaths[1]));
+                    FileData toFD = indexHelper.Searcher(new Guid(toPaths[1]));
                     fromFD.Time = toFD.Time;
                     fromFD.State = toFD.State;
                 }
                 // The file is moved first, so the index takes the text from its new path.
                 File.Move(fromPath, path);
-                ih.Update(fromFD);
+                indexHelper.Update(fromFD);
 
                 // The tag is rewritten in the same "path|$guid" form so later moves and deletes
                 // can split it again.
@@ -168,7 +168,7 @@ namespace LawSearchSystem.Core
                 // deleted keeps its entry. An exception in either step returns false.
                 File.Delete(path);
 
-                ih.Delete(new Guid(paths[1]));
+                indexHelper.Delete(new Guid(paths[1]));
 
                 
                 return true;

@@ -62,7 +62,7 @@ namespace LawSearchSystem.Core
             set { progressForm = value; }
         }
 
-        private static int dirDeapath=0;
+        private static int dirDepth=0;
 
         /// <summary>
         /// 文件转换
@@ -77,12 +77,12 @@ namespace LawSearchSystem.Core
             Progress = progressForm;
             currentCount = 0;
             totalCount = 0;
-            dirDeapath = 0;
+            dirDepth = 0;
             //每次重新建立新的，防止重复
             string savePath="";
 
             fileDataList = new List<FileData>();
-            dirDeapath = 0;
+            dirDepth = 0;
 
             try
             {
@@ -293,9 +293,9 @@ namespace LawSearchSystem.Core
                 // Depth counts folders below a category root; only the year folder (depth 1) is
                 // entered and anything deeper is reported and skipped. Each folder counts one
                 // level down and back up, so a skipped folder leaves the next ones their depth.
-                dirDeapath++;
+                dirDepth++;
 
-                if (dirDeapath < 2)
+                if (dirDepth < 2)
                 {
                     MoreFileConvert(filePath + "\\" + d.Name.ToString(), savePath + "\\" + d.Name.ToString());
                 }
@@ -303,7 +303,7 @@ namespace LawSearchSystem.Core
                 {
                     MessageBox.Show(filePath + "  文件夹下存在错误的文件夹   " + d.Name.ToString() + "，请注意导入窗体上的路径提示！", "错误提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
-                dirDeapath--;
+                dirDepth--;
             }
 
             System.IO.FileInfo[] files = Dir.GetFiles();
@@ -623,11 +623,11 @@ namespace LawSearchSystem.Core
          /// <param name="savePath"></param>
          public static void Doc2html(string filePath, string savePath)
          {
-             object savePTH =
+             object mhtmlPath =
                 savePath + filePath.Substring(filePath.LastIndexOf("\\"), filePath.LastIndexOf(".") - filePath.LastIndexOf("\\")) + ".mhtml";
             // An existing mhtml is reused without reconversion, so edits to the doc are not picked
             // up until it is deleted.
-            if (File.Exists(savePTH.ToString()))
+            if (File.Exists(mhtmlPath.ToString()))
                 {
                     return;
                 }
@@ -649,7 +649,7 @@ namespace LawSearchSystem.Core
                  }
 
                  object fileFormat = Microsoft.Office.Interop.Word.WdSaveFormat.wdFormatWebArchive;
-                 WordDoc.SaveAs(ref savePTH, ref fileFormat, ref missing, 
+                 WordDoc.SaveAs(ref mhtmlPath, ref fileFormat, ref missing, 
                      ref missing, ref missing, ref missing, 
                      ref missing, ref missing, ref missing, ref missing, ref missing, 
                      ref missing, ref missing, ref missing, ref missing, ref missing);
@@ -702,13 +702,13 @@ namespace LawSearchSystem.Core
             string savePath = AppDomain.CurrentDomain.BaseDirectory + tempPath.Substring(1);
             string binaryPath = AppDomain.CurrentDomain.BaseDirectory + ConfigManager.GetValue("BinaryHtmlPath");
 
-            string savePTH = savePath + "\\" + guid + ".mhtml";
+            string tempHtmlPath = savePath + "\\" + guid + ".mhtml";
 
             // Extracts one packed file from BeginPos for fileLength bytes into a new temp mhtml
             // named by the guid.
-            bfc.Copy(binaryPath, savePTH, seekRead, 0, FileMode.Create, "byte", fileLength, ecode);
+            bfc.Copy(binaryPath, tempHtmlPath, seekRead, 0, FileMode.Create, "byte", fileLength, ecode);
 
-            return savePTH;
+            return tempHtmlPath;
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace LawSearchSystem.Core
     {
         public static int nodeCount = 1;
 
-        private static IndexHelper mt = new IndexHelper(Application.StartupPath + ConfigManager.GetIndexDirectory());
+        private static IndexHelper indexHelper = new IndexHelper(Application.StartupPath + ConfigManager.GetIndexDirectory());
 
         private static XmlTextWriter textWriter;
 
@@ -446,19 +446,19 @@ namespace LawSearchSystem.Core
                 // leaf carrying the document.
                 while (true)
                 {
-                    TreeNode leftNode = new TreeNode();
+                    TreeNode childNode = new TreeNode();
                     if (tempPath.IndexOf("\\") != -1)
                     {
-                        leftNode.Text = tempPath.Substring(0, tempPath.IndexOf("\\"));
-                        leftNode.ImageKey = "close";
+                        childNode.Text = tempPath.Substring(0, tempPath.IndexOf("\\"));
+                        childNode.ImageKey = "close";
                         tempPath = tempPath.Substring(tempPath.IndexOf("\\") + 1);
 
-                        int i = IsExitSubNode(rootNode, leftNode);
+                        int i = IsExitSubNode(rootNode, childNode);
 
                         if (i == -1)
                         {
-                            rootNode.Nodes.Add(leftNode);
-                            rootNode = leftNode;
+                            rootNode.Nodes.Add(childNode);
+                            rootNode = childNode;
                         }
                         else
                         {
@@ -468,24 +468,24 @@ namespace LawSearchSystem.Core
                     else
                     {
                         leafCount++;
-                        leftNode.Text = data.Title;
+                        childNode.Text = data.Title;
                         if (flag == 0)
                         {
                             // When flag is 0 the tag is the path and ID joined by "|$". Otherwise
                             // the tag is only the ID, so code reading Tag must know which flag
                             // built the tree.
-                            leftNode.Tag = data.Path + "|$" + data.ID;
+                            childNode.Tag = data.Path + "|$" + data.ID;
                         }
                         else
                         {
-                            leftNode.Tag = data.ID;
+                            childNode.Tag = data.ID;
                         }
 
                         // The image key is the text after the last dot. A path with no dot gives
                         // the whole path as the key.
-                        leftNode.ImageKey = data.Path.Substring(data.Path.LastIndexOf(".") + 1);
+                        childNode.ImageKey = data.Path.Substring(data.Path.LastIndexOf(".") + 1);
 
-                        rootNode.Nodes.Add(leftNode);
+                        rootNode.Nodes.Add(childNode);
                         break;
                     }
                 }
@@ -523,19 +523,19 @@ namespace LawSearchSystem.Core
                 int flagNum = 0;
                 while (true)
                 {
-                    TreeNode leftNode = new TreeNode();
+                    TreeNode childNode = new TreeNode();
                     if (tempPath.IndexOf("\\") != -1)
                     {
-                        leftNode.Text = tempPath.Substring(0, tempPath.IndexOf("\\"));
-                        leftNode.ImageKey = "close";
+                        childNode.Text = tempPath.Substring(0, tempPath.IndexOf("\\"));
+                        childNode.ImageKey = "close";
                         tempPath = tempPath.Substring(tempPath.IndexOf("\\") + 1);
-                        int i = IsExitSubNode(rootNode, leftNode);
+                        int i = IsExitSubNode(rootNode, childNode);
                         if (flagNum == 0)
                         {
                             if (i == -1)
                             {
-                                rootNode.Nodes.Add(leftNode);
-                                rootNode = leftNode;
+                                rootNode.Nodes.Add(childNode);
+                                rootNode = childNode;
                             }
                             else
                             {
@@ -547,19 +547,19 @@ namespace LawSearchSystem.Core
                     else
                     {
                         flagNum++;
-                        leftNode.Text = data.Title;
+                        childNode.Text = data.Title;
                         if (flag == 0)
                         {
-                            leftNode.Tag = data.Path + "|$" + data.ID;
+                            childNode.Tag = data.Path + "|$" + data.ID;
                         }
                         else
                         {
-                            leftNode.Tag = data.ID;
+                            childNode.Tag = data.ID;
                         }
 
-                        leftNode.ImageKey = data.Path.Substring(data.Path.LastIndexOf(".") + 1);
+                        childNode.ImageKey = data.Path.Substring(data.Path.LastIndexOf(".") + 1);
 
-                        rootNode.Nodes.Add(leftNode);
+                        rootNode.Nodes.Add(childNode);
                         break;
                     }
                 }
@@ -578,17 +578,17 @@ namespace LawSearchSystem.Core
         /// <returns></returns>
         public static TreeNode CreatNodeByLastUpdate(List<FileData> fileDataList, TreeNode tn)
         {
-            TreeNode leftNode;
+            TreeNode childNode;
             foreach (FileData data in fileDataList)
             {
-                leftNode = new TreeNode();
+                childNode = new TreeNode();
                 if (tn.Text == "今天")
                 {
-                    leftNode.ForeColor = Color.Red;
+                    childNode.ForeColor = Color.Red;
                 }
-                leftNode.Text = data.Title;
-                leftNode.Tag = data.ID;
-                tn.Nodes.Add(leftNode);
+                childNode.Text = data.Title;
+                childNode.Tag = data.ID;
+                tn.Nodes.Add(childNode);
                 currentCount++;
                 Progress.Value1 = currentCount;
                 // This shows a percentage instead of a count. If Maximum is 0 the float division
@@ -606,13 +606,13 @@ namespace LawSearchSystem.Core
         /// 判断某个节点下面是否存在子节点
         /// </summary>
         /// <param name="parentNode"></param>
-        /// <param name="chileNode"></param>
+        /// <param name="childNode"></param>
         /// <returns></returns>
-        public static int IsExitSubNode(TreeNode parentNode, TreeNode chileNode)
+        public static int IsExitSubNode(TreeNode parentNode, TreeNode childNode)
         {
             for (int i = 0; i < parentNode.Nodes.Count; i++)
             {
-                if (parentNode.Nodes[i].Text == chileNode.Text)
+                if (parentNode.Nodes[i].Text == childNode.Text)
                 {
                     return i;
                 }
@@ -703,7 +703,7 @@ namespace LawSearchSystem.Core
         /// 具体的转换方法
         /// </summary>
         /// <param name="tn"></param>
-        private static void TransTreeSav(TreeNodeCollection nodes, XmlElement ParXmlnode)
+        private static void TransTreeSav(TreeNodeCollection nodes, XmlElement parentElement)
         {
             foreach (TreeNode node in nodes)
             {
@@ -723,7 +723,7 @@ namespace LawSearchSystem.Core
 
                 subNode.AppendChild(nodeName);
                 subNode.AppendChild(nodeTag);
-                ParXmlnode.AppendChild(subNode);
+                parentElement.AppendChild(subNode);
 
                 if (node.Nodes.Count > 0)
                     TransTreeSav(node.Nodes, subNode);
@@ -762,31 +762,31 @@ namespace LawSearchSystem.Core
         /// <summary>
         /// 将XML节点集合转换为子节点并加入父节点
         /// </summary>
-        /// <param name="Xmlnodes"></param>
-        /// <param name="partrenod"></param>
+        /// <param name="xmlNodes"></param>
+        /// <param name="parentNode"></param>
         /// <returns></returns>
-        private static TreeNode TransXML(XmlNodeList Xmlnodes, TreeNode partrenod)
+        private static TreeNode TransXML(XmlNodeList xmlNodes, TreeNode parentNode)
         {
             TreeNode subNode = new TreeNode();
 
-            foreach (XmlNode nodede in Xmlnodes)
+            foreach (XmlNode xmlNode in xmlNodes)
             {
-                if (nodede.Name == "nodeName")
+                if (xmlNode.Name == "nodeName")
                 {
-                    subNode.Text = nodede.InnerText;
+                    subNode.Text = xmlNode.InnerText;
                 }
-                else if (nodede.Name == "nodeTag")
+                else if (xmlNode.Name == "nodeTag")
                 {
-                    subNode.Tag = nodede.InnerText;
+                    subNode.Tag = xmlNode.InnerText;
 
-                    if (nodede.InnerText != "")
+                    if (xmlNode.InnerText != "")
                     {
                         try
                         {
                             // A tag that is not a Guid, or that has no matching document, throws
                             // here and the exception is ignored. The node keeps its default image.
-                            Guid id=new Guid(nodede.InnerText);
-                            FileData data=mt.Searcher(id);
+                            Guid id=new Guid(xmlNode.InnerText);
+                            FileData data=indexHelper.Searcher(id);
                             subNode.ImageKey = data.Path.Substring(data.Path.LastIndexOf(".") + 1);
                         }
                         catch (Exception)
@@ -798,12 +798,12 @@ namespace LawSearchSystem.Core
                 {
                     // Each nested subNode element returns the same subNode with its children added
                     // under it. The folder icon is then set over any file image already chosen.
-                    subNode = TransXML(nodede.ChildNodes, subNode);
+                    subNode = TransXML(xmlNode.ChildNodes, subNode);
                     subNode.ImageKey = "close";
                 }
             }
-            partrenod.Nodes.Add(subNode);
-            return partrenod;
+            parentNode.Nodes.Add(subNode);
+            return parentNode;
         }
 
         #endregion

@@ -190,9 +190,9 @@ namespace LawSearchSystem.Core
     {
         public int Compare(VersionData x, VersionData y)
         {
-            int strX = int.Parse(x.ver);
-            int strY = int.Parse(y.ver);
-            return strX - strY;
+            int verX = int.Parse(x.ver);
+            int verY = int.Parse(y.ver);
+            return verX - verY;
         } 
     }
 }

@@ -23,7 +23,7 @@ namespace LawSearchSystem.Core
         /// <param name="s">压缩输出流</param>
         /// <param name="ParentFolderName">此文件夹的上级文件夹</param>
         /// <returns></returns>
-        private static bool ZipFileDictory(string FolderToZip, ZipOutputStream s, string ParentFolderName)
+        private static bool ZipFileDirectory(string FolderToZip, ZipOutputStream s, string ParentFolderName)
         {
             bool res = true;
             string[] folders, filenames;
@@ -94,7 +94,7 @@ namespace LawSearchSystem.Core
             folders = Directory.GetDirectories(FolderToZip);
 
             foreach (string folder in folders)
-                if (!ZipFileDictory(folder, s, ParentFolderName + Path.GetFileName(FolderToZip) + "/"))
+                if (!ZipFileDirectory(folder, s, ParentFolderName + Path.GetFileName(FolderToZip) + "/"))
                 {
 
                     return false;
@@ -110,7 +110,7 @@ namespace LawSearchSystem.Core
         /// <param name="ZipedFile">压缩文件完整路径</param>
         /// <param name="Password">密码</param>
         /// <returns>是否压缩成功</returns>
-        private static bool ZipFileDictory(string FolderToZip, string ZipedFile, string Password)
+        private static bool ZipFileDirectory(string FolderToZip, string ZipedFile, string Password)
         {
             if (!Directory.Exists(FolderToZip))
             {
@@ -126,7 +126,7 @@ namespace LawSearchSystem.Core
             bool res = false;
             try
             {
-                res = ZipFileDictory(FolderToZip, s, "");
+                res = ZipFileDirectory(FolderToZip, s, "");
             }
             finally
             {
@@ -153,9 +153,9 @@ namespace LawSearchSystem.Core
                 throw new FileNotFoundException("指定要压缩的文件: " + FileToZip + " 不存在!");
             }
 
-            FileStream ZipFile = null;
-            ZipOutputStream ZipStream = null;
-            ZipEntry ZipEntry = null;
+            FileStream fs = null;
+            ZipOutputStream zipStream = null;
+            ZipEntry entry = null;
             bool res = true;
             try
             {
@@ -163,20 +163,20 @@ namespace LawSearchSystem.Core
 
 
                 //读要压缩的文件，FileToZip
-                ZipFile = File.OpenRead(FileToZip);
-                byte[] buffer = new byte[ZipFile.Length];
-                ZipFile.Read(buffer, 0, buffer.Length);
-                ZipFile.Close();
+                fs = File.OpenRead(FileToZip);
+                byte[] buffer = new byte[fs.Length];
+                fs.Read(buffer, 0, buffer.Length);
+                fs.Close();
 
                 //创建压缩文件，ZipedFile
-                ZipFile = File.Create(ZipedFile);
-                ZipStream = new ZipOutputStream(ZipFile);
-                ZipStream.Password = Password;
-                ZipEntry = new ZipEntry(Path.GetFileName(FileToZip));
+                fs = File.Create(ZipedFile);
+                zipStream = new ZipOutputStream(fs);
+                zipStream.Password = Password;
+                entry = new ZipEntry(Path.GetFileName(FileToZip));
 
-                ZipStream.PutNextEntry(ZipEntry);
-                ZipStream.SetLevel(6);
-                ZipStream.Write(buffer, 0, buffer.Length);
+                zipStream.PutNextEntry(entry);
+                zipStream.SetLevel(6);
+                zipStream.Write(buffer, 0, buffer.Length);
 
 
 
@@ -188,21 +188,21 @@ namespace LawSearchSystem.Core
             }
             finally
             {
-                if (ZipEntry != null)
+                if (entry != null)
                 {
-                    ZipEntry = null;
+                    entry = null;
                 }
-                if (ZipStream != null)
+                if (zipStream != null)
                 {
                     // Finish writes the zip central directory. It is needed before closing for the
                     // archive to be readable.
-                    ZipStream.Finish();
-                    ZipStream.Close();
+                    zipStream.Finish();
+                    zipStream.Close();
                 }
-                if (ZipFile != null)
+                if (fs != null)
                 {
-                    ZipFile.Close();
-                    ZipFile = null;
+                    fs.Close();
+                    fs = null;
                 }
                 GC.Collect();
                 GC.Collect(1);
@@ -225,7 +225,7 @@ namespace LawSearchSystem.Core
         {
 
             if (Directory.Exists(FileToZip))
-                return ZipFileDictory(FileToZip, ZipedFile, Password);
+                return ZipFileDirectory(FileToZip, ZipedFile, Password);
 
             else if (File.Exists(FileToZip))
 

@@ -197,7 +197,7 @@ namespace LawSearchSystem.Core.Index
         {
             treenode = new TreeNode();
             GetFileInfo(filePath, treenode);
-            GetFileDataList2(treenode);
+            GetFileNameList(treenode);
             // Clearing the tree after collecting the names drops its subfolder nodes.
             ClearTree(treenode);
             treenode.Tag = filePath;
@@ -216,11 +216,11 @@ namespace LawSearchSystem.Core.Index
             // Builds a tree in which folder nodes carry only the folder name in Tag and file nodes
             // carry the full path. Errors are written to the console, and the partial tree is
             // kept.
-            DirectoryInfo Directory = new DirectoryInfo(filePath);
+            DirectoryInfo dir = new DirectoryInfo(filePath);
 
             try
             {
-                foreach (DirectoryInfo directoryinfo in Directory.GetDirectories())
+                foreach (DirectoryInfo directoryinfo in dir.GetDirectories())
                 {
 
                     TreeNode tn = new TreeNode((directoryinfo.Name).ToString());//加载文件名称
@@ -235,7 +235,7 @@ namespace LawSearchSystem.Core.Index
 
                 }
                 //添加文件到节点
-                foreach (FileInfo fileinfo in Directory.GetFiles("*.html"))
+                foreach (FileInfo fileinfo in dir.GetFiles("*.html"))
                 {
                     TreeNode fc = new TreeNode();
                     // The extension is cut at its last occurrence, in any case: "x.html" and
@@ -245,7 +245,7 @@ namespace LawSearchSystem.Core.Index
                     node.Nodes.Add(fc);
                 }
 
-                foreach (FileInfo fileinfo in Directory.GetFiles("*.doc"))
+                foreach (FileInfo fileinfo in dir.GetFiles("*.doc"))
                 {
                     TreeNode fc = new TreeNode();
                     fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".doc", StringComparison.OrdinalIgnoreCase));
@@ -253,7 +253,7 @@ namespace LawSearchSystem.Core.Index
                     node.Nodes.Add(fc);
                 }
 
-                foreach (FileInfo fileinfo in Directory.GetFiles("*.txt"))
+                foreach (FileInfo fileinfo in dir.GetFiles("*.txt"))
                 {
                     TreeNode fc = new TreeNode();
                     fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".txt", StringComparison.OrdinalIgnoreCase));
@@ -261,7 +261,7 @@ namespace LawSearchSystem.Core.Index
                     node.Nodes.Add(fc);
                 }
 
-                foreach (FileInfo fileinfo in Directory.GetFiles("*.mhtml"))
+                foreach (FileInfo fileinfo in dir.GetFiles("*.mhtml"))
                 {
                     TreeNode fc = new TreeNode();
                     fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".mhtml", StringComparison.OrdinalIgnoreCase));
@@ -320,14 +320,14 @@ namespace LawSearchSystem.Core.Index
             }
         }
 
-        private void GetFileDataList2(TreeNode tn)
+        private void GetFileNameList(TreeNode tn)
         {
             if (null == tn) return;
             foreach (TreeNode subt in tn.Nodes)
             {
                 if (subt.Nodes.Count != 0)
                 {
-                    GetFileDataList2(subt);
+                    GetFileNameList(subt);
                 }
                 else
                 {
