@@ -297,7 +297,7 @@ namespace LawSearchSystem.Core
                 // callers may get a string where flag is not 0.
                 if (!File.Exists(tempfile))
                     return "";
-                fileStream = new FileStream(AppDomain.CurrentDomain.BaseDirectory + ConfigManager.GetValue("BinaryHtmlPath"), FileMode.Open, FileAccess.Read);
+                fileStream = new FileStream(tempfile, FileMode.Open, FileAccess.Read);
                 fileStream.Seek(fileSeek, SeekOrigin.Begin);
                 if (ecode != null && "" != ecode)
                 {

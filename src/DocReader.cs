@@ -43,9 +43,7 @@ namespace LawSearchSystem.Core
             {
                 // Word paragraphs are numbered from 1, so i runs from 1 to getParCount(). Trim
                 // removes the trailing paragraph mark.
-                string rtn = doc.Paragraphs[i].Range.Text.Trim();
-
-                return rtn;
+                return doc.Paragraphs[i].Range.Text.Trim();
             }
             catch (Exception)
             {
@@ -62,9 +60,7 @@ namespace LawSearchSystem.Core
             try
             {
                 // Returned untrimmed; Word separates paragraphs with carriage returns.
-                string rtn = doc.Content.Text;
-
-                return rtn;
+                return doc.Content.Text;
             }
             catch (Exception)
             {

@@ -143,7 +143,7 @@ namespace LawSearchSystem.Core
             {
                 foreach (System.IO.DirectoryInfo d in Dir.GetDirectories())
                 {
-                    GetFileCount(filePath + "\\" + d.Name.ToString());
+                    GetFileCount(filePath + "\\" + d.Name);
                 }
 
                 foreach (System.IO.FileInfo f in Dir.GetFiles())
@@ -297,11 +297,11 @@ namespace LawSearchSystem.Core
 
                 if (dirDepth < 2)
                 {
-                    MoreFileConvert(filePath + "\\" + d.Name.ToString(), savePath + "\\" + d.Name.ToString());
+                    MoreFileConvert(filePath + "\\" + d.Name, savePath + "\\" + d.Name);
                 }
                 else
                 {
-                    MessageBox.Show(filePath + "  文件夹下存在错误的文件夹   " + d.Name.ToString() + "，请注意导入窗体上的路径提示！", "错误提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    MessageBox.Show(filePath + "  文件夹下存在错误的文件夹   " + d.Name + "，请注意导入窗体上的路径提示！", "错误提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
                 dirDepth--;
             }
@@ -345,7 +345,7 @@ namespace LawSearchSystem.Core
             FileData fileData = null;
             foreach (System.IO.DirectoryInfo d in Dir.GetDirectories())
             {
-                GetFileInfo(filePath + "\\" + d.Name.ToString());
+                GetFileInfo(filePath + "\\" + d.Name);
             }
 
             foreach (System.IO.FileInfo f in Dir.GetFiles())
@@ -451,7 +451,7 @@ namespace LawSearchSystem.Core
                 File.Delete(binaryPath);
             foreach (string item in filePathList)
             {
-                FileData fileData = WriteToBinary(item.ToString(), binaryPath);
+                FileData fileData = WriteToBinary(item, binaryPath);
                 // A duplicate path in the list throws, since Add rejects repeated keys.
                 fileDataDic.Add(item, fileData);
             }
@@ -466,7 +466,7 @@ namespace LawSearchSystem.Core
              {
                  foreach (System.IO.DirectoryInfo d in Dir.GetDirectories())
                  {
-                     CreatBinary(filePath + "\\" + d.Name.ToString(), saveHtmlPath);
+                     CreatBinary(filePath + "\\" + d.Name, saveHtmlPath);
                  }
 
                  foreach (System.IO.FileInfo f in Dir.GetFiles())
@@ -636,7 +636,6 @@ namespace LawSearchSystem.Core
              object missing = System.Reflection.Missing.Value;
              Microsoft.Office.Interop.Word.Document WordDoc = null;
              object readOnly = false;
-             object isVisable = true;
              object doNotSave = false;
              try
              {
@@ -853,7 +852,7 @@ namespace LawSearchSystem.Core
             {
                 if (null != Progress)
                 {
-                    if (null != Progress && Progress.InvokeRequired)
+                    if (Progress.InvokeRequired)
                     {
                         // Re-enters on the UI thread, since the form may only be disposed there.
                         Progress.Invoke(new AsyncCallback(ExportDataCallback), new object[] { iar });

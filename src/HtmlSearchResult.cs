@@ -222,7 +222,7 @@ namespace LawSearchSystem.Core
                         htmlContent = new StringBuilder(HTML_TEMPLATE);
                         htmlContent.Replace(MAIN_BODY, strBHtmlTables.ToString());
                         linkButton = CreateLinkButton(fileCount, pageCount, filePrifix);
-                        htmlContent.Replace(MAIN_BUTTON, linkButton.ToString());
+                        htmlContent.Replace(MAIN_BUTTON, linkButton);
                         if (1 == fileCount)
                         {
                             _url = filePrifix + fileCount.ToString() + ".html";
@@ -256,7 +256,7 @@ namespace LawSearchSystem.Core
                     htmlContent = new StringBuilder(HTML_TEMPLATE);
                     htmlContent.Replace(MAIN_BODY, strBHtmlTables.ToString());
                     linkButton = CreateLinkButton(fileCount, pageCount, filePrifix);
-                    htmlContent.Replace(MAIN_BUTTON, linkButton.ToString());
+                    htmlContent.Replace(MAIN_BUTTON, linkButton);
                     //写文件操作
                     WriteHtmlFile(htmlContent.ToString(), filePrifix + fileCount.ToString() + ".html");
                 }
@@ -470,7 +470,7 @@ namespace LawSearchSystem.Core
                 // On the last page every earlier page is listed, with no five-page window: page 30
                 // of 30 shows first, previous, 1–29, [30].
                 buttonLink = new StringBuilder("<a#url>[#pageText]</a>");
-                sC.Replace(PAGE_COUNT, 1.ToString());
+                sC.Replace(PAGE_COUNT, "1");
                 buttonLink.Replace(PAGE_TEXT, "第一页");
                 buttonLink.Replace("#url", sC.ToString());
                 sp.Append(buttonLink);
@@ -507,7 +507,7 @@ namespace LawSearchSystem.Core
                 //显示首页
                 sC = new StringBuilder(" href=\"" + OUTPUT_PATH + @"\" + commonUrl + "#pageCount.html\"");
                 buttonLink = new StringBuilder("<a#url>[#pageText]</a>");
-                sC.Replace(PAGE_COUNT, 1.ToString());
+                sC.Replace(PAGE_COUNT, "1");
                 buttonLink.Replace(PAGE_TEXT, "第一页");
                 buttonLink.Replace("#url", sC.ToString());
                 sp.Append(buttonLink);

@@ -27,8 +27,8 @@ namespace LawSearchSystem.Core
         /// </summary>
         public event PageChangedDelegate PageChanged
         {
-            add { _pageChanged = (PageChangedDelegate)Delegate.Combine(_pageChanged, value); }
-            remove { _pageChanged = (PageChangedDelegate)Delegate.Remove(_pageChanged, value); }
+            add { _pageChanged += value; }
+            remove { _pageChanged -= value; }
         }
 
         List<FileData> dataSource = null;

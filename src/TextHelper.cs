@@ -37,8 +37,7 @@ namespace LawSearchSystem.Core
                 doc = msWordApp.Documents.Open(ref filename, ref Nothing, ref ReadOnly, ref Nothing, ref Nothing, ref Nothing, ref Nothing, ref Nothing, ref Nothing, ref Nothing, ref Nothing, ref Visible, ref Nothing, ref Nothing, ref Nothing, ref Nothing);
 
                 //从doc中读出文本
-                string text = doc.Content.Text;
-                return text;
+                return doc.Content.Text;
             }
             catch (Exception ex)
             {
@@ -112,7 +111,7 @@ namespace LawSearchSystem.Core
             }
             catch (Exception ex)
             {
-                Console.WriteLine(ex.Message.ToString());
+                Console.WriteLine(ex.Message);
                 return string.Empty;
             }
             finally

@@ -76,7 +76,7 @@ namespace LawSearchSystem.Core
                         // Copies the current entry in 2048-byte chunks. Read returns 0 at the end
                         // of that entry, not at the end of the archive.
                         int size = 2048;
-                        byte[] data = new byte[2048];
+                        byte[] data = new byte[size];
                         while (true)
                         {
                             size = s.Read(data, 0, data.Length);
@@ -109,10 +109,6 @@ namespace LawSearchSystem.Core
                 {
                     streamWriter.Close();
                     streamWriter = null;
-                }
-                if (theEntry != null)
-                {
-                    theEntry = null;
                 }
                 if (s != null)
                 {

@@ -81,10 +81,6 @@ namespace LawSearchSystem.Core
                     fs.Close();
                     fs = null;
                 }
-                if (entry != null)
-                {
-                    entry = null;
-                }
                 GC.Collect();
                 GC.Collect(1);
             }
@@ -188,10 +184,6 @@ namespace LawSearchSystem.Core
             }
             finally
             {
-                if (entry != null)
-                {
-                    entry = null;
-                }
                 if (zipStream != null)
                 {
                     // Finish writes the zip central directory. It is needed before closing for the

@@ -162,8 +162,7 @@ namespace LawSearchSystem.Core.Extract
                     // Single-character words are dropped below.
                     for (int j = 1; j < wordResultList[i].Length - 1; j++)
                     {
-                        var d = wordResultList[i][j].sWord;
-                        string w = d.ToString();
+                        string w = wordResultList[i][j].sWord;
                         if (w.Length > 1)
                         {
                             words.Add(w);

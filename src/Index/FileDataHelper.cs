@@ -223,11 +223,11 @@ namespace LawSearchSystem.Core.Index
                 foreach (DirectoryInfo directoryinfo in dir.GetDirectories())
                 {
 
-                    TreeNode tn = new TreeNode((directoryinfo.Name).ToString());//加载文件名称
-                    tn.Tag = ((directoryinfo.Name).ToString());//文件路径
+                    TreeNode tn = new TreeNode(directoryinfo.Name);//加载文件名称
+                    tn.Tag = directoryinfo.Name;//文件路径
                     // The child is filled before it is added, and a folder that holds no listed
                     // file is left out, so every leaf is a file.
-                    GetFileInfo(filePath + "\\" + (directoryinfo.Name).ToString(), tn);
+                    GetFileInfo(filePath + "\\" + directoryinfo.Name, tn);
                     if (0 != tn.Nodes.Count)
                     {
                         node.Nodes.Add(tn);
@@ -240,7 +240,7 @@ namespace LawSearchSystem.Core.Index
                     TreeNode fc = new TreeNode();
                     // The extension is cut at its last occurrence, in any case: "x.html" and
                     // "x.HTML" give "x".
-                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".html", StringComparison.OrdinalIgnoreCase));
+                    fc.Text = fileinfo.Name.Substring(0, fileinfo.Name.LastIndexOf(".html", StringComparison.OrdinalIgnoreCase));
                     fc.Tag = filePath + "\\" + fileinfo.Name;
                     node.Nodes.Add(fc);
                 }
@@ -248,7 +248,7 @@ namespace LawSearchSystem.Core.Index
                 foreach (FileInfo fileinfo in dir.GetFiles("*.doc"))
                 {
                     TreeNode fc = new TreeNode();
-                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".doc", StringComparison.OrdinalIgnoreCase));
+                    fc.Text = fileinfo.Name.Substring(0, fileinfo.Name.LastIndexOf(".doc", StringComparison.OrdinalIgnoreCase));
                     fc.Tag = filePath + "\\" + fileinfo.Name;
                     node.Nodes.Add(fc);
                 }
@@ -256,7 +256,7 @@ namespace LawSearchSystem.Core.Index
                 foreach (FileInfo fileinfo in dir.GetFiles("*.txt"))
                 {
                     TreeNode fc = new TreeNode();
-                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".txt", StringComparison.OrdinalIgnoreCase));
+                    fc.Text = fileinfo.Name.Substring(0, fileinfo.Name.LastIndexOf(".txt", StringComparison.OrdinalIgnoreCase));
                     fc.Tag = filePath + "\\" + fileinfo.Name;
                     node.Nodes.Add(fc);
                 }
@@ -264,7 +264,7 @@ namespace LawSearchSystem.Core.Index
                 foreach (FileInfo fileinfo in dir.GetFiles("*.mhtml"))
                 {
                     TreeNode fc = new TreeNode();
-                    fc.Text = fileinfo.Name.ToString().Substring(0, fileinfo.Name.ToString().LastIndexOf(".mhtml", StringComparison.OrdinalIgnoreCase));
+                    fc.Text = fileinfo.Name.Substring(0, fileinfo.Name.LastIndexOf(".mhtml", StringComparison.OrdinalIgnoreCase));
                     fc.Tag = filePath + "\\" + fileinfo.Name;
                     node.Nodes.Add(fc);
                 }

@@ -121,7 +121,7 @@ namespace LawSearchSystem.Core.Index
             {
                 // A disposed or missing form is replaced by a new one, so this getter never
                 // returns null.
-                if (progressForm == null || ((Control)progressForm).IsDisposed)
+                if (progressForm == null || progressForm.IsDisposed)
                     progressForm = new ProgressForm();
                 return progressForm;
             }
@@ -140,10 +140,9 @@ namespace LawSearchSystem.Core.Index
             // true creates a new index, replacing any existing one in DIR.
             IndexWriter writer = new IndexWriter(DIR, analyzer, true);
 
-            List<string> fileData = new List<string>();
             FileDataHelper fdh = new FileDataHelper();
 
-            fileData = fdh.GetFileNameList(FilePath);
+            List<string> fileData = fdh.GetFileNameList(FilePath);
 
             FileData fd;
             foreach (string item in fileData)
@@ -153,7 +152,6 @@ namespace LawSearchSystem.Core.Index
                 {
                     continue;
                 }
-                fd = new FileData();
                 fd = fdh.GetFileData(item, null);
                 AddDocument(fd, writer);
 
@@ -1071,7 +1069,6 @@ namespace LawSearchSystem.Core.Index
             }
 
             FileData info = null;
-            string t = "";
             int count = hits.Length();
 
             if (top > count)
@@ -1088,8 +1085,7 @@ namespace LawSearchSystem.Core.Index
                     // cleared at the end, so keys apply to one search only.
                     info.Summary = FileDataHelper.GenerateSummary(hits.Doc(i).Get(CONTENT), _keys, 3, info.Title.Length);
                     info.Path = hits.Doc(i).Get(PATH);
-                    t = hits.Doc(i).Get(TIME);
-                    info.Time = IndexUtil.GetFormatDate(t);
+                    info.Time = IndexUtil.GetFormatDate(hits.Doc(i).Get(TIME));
                     info.ID = new Guid(hits.Doc(i).Get(ID));
                     info.BeginPos = long.Parse(hits.Doc(i).Get(BEGIN_POS));
                     info.State = int.Parse(hits.Doc(i).Get(STATE));
@@ -1148,7 +1144,6 @@ namespace LawSearchSystem.Core.Index
             Hits hits = searcher.Search(query, this.sort);
 
             FileData info = null;
-            string t = "";
             for (int i = 0; i < hits.Length(); i++)
             {
                 info = new FileData();
@@ -1157,8 +1152,7 @@ namespace LawSearchSystem.Core.Index
                 info.Title = hits.Doc(i).Get(TITLE);
                 info.Summary = FileDataHelper.GenerateSummary(hits.Doc(i).Get(CONTENT), _keys, 3, info.Title.Length);
                 info.Path = hits.Doc(i).Get(PATH);
-                t = hits.Doc(i).Get(TIME);
-                info.Time = IndexUtil.GetFormatDate(t);
+                info.Time = IndexUtil.GetFormatDate(hits.Doc(i).Get(TIME));
                 info.ID = new Guid(hits.Doc(i).Get(ID));
                 info.BeginPos = long.Parse(hits.Doc(i).Get(BEGIN_POS));
                 info.State = int.Parse(hits.Doc(i).Get(STATE));
@@ -1204,11 +1198,9 @@ namespace LawSearchSystem.Core.Index
             Hits hits = searcher.Search(query, this.sort);
 
             FileData info = null;
-            string t = "";
             for (int i = 0; i < hits.Length(); i++)
             {
                 // This lighter reader skips the summary and content.
-                t = hits.Doc(i).Get(TIME);
                 info = new FileData();
                 info.Title = hits.Doc(i).Get(TITLE);
                 info.Path = hits.Doc(i).Get(PATH);
@@ -1216,7 +1208,7 @@ namespace LawSearchSystem.Core.Index
                 info.Type = FileDataHelper.GetFileType2(hits.Doc(i).Get(TYPE));
                 info.Length = long.Parse(hits.Doc(i).Get(LENGTH));
                 info.Area = hits.Doc(i).Get(AREA);
-                info.Time = IndexUtil.GetFormatDate(t);
+                info.Time = IndexUtil.GetFormatDate(hits.Doc(i).Get(TIME));
                 info.State = int.Parse(hits.Doc(i).Get(STATE));
                 info.Note = hits.Doc(i).Get(NOTE);
                 info.TAG = hits.Doc(i).Get(TAG);
@@ -1249,7 +1241,6 @@ namespace LawSearchSystem.Core.Index
             Hits hits = searcher.Search(query, this.sort);
 
             FileData info = null;
-            string t = "";
             // No hits returns null after closing the searcher.
             if (null == hits || hits.Length() <= 0)
             {
@@ -1263,8 +1254,7 @@ namespace LawSearchSystem.Core.Index
             info.Title = hits.Doc(0).Get(TITLE);
             info.Summary = FileDataHelper.GenerateSummary(hits.Doc(0).Get(CONTENT), _keys, 3, info.Title.Length);
             info.Path = hits.Doc(0).Get(PATH);
-            t = hits.Doc(0).Get(TIME);
-            info.Time = IndexUtil.GetFormatDate(t);
+            info.Time = IndexUtil.GetFormatDate(hits.Doc(0).Get(TIME));
             info.ID = new Guid(hits.Doc(0).Get(ID));
             info.BeginPos = long.Parse(hits.Doc(0).Get(BEGIN_POS));
             info.State = int.Parse(hits.Doc(0).Get(STATE));
@@ -1305,7 +1295,6 @@ namespace LawSearchSystem.Core.Index
 
             FileData info = null;
             FileInfo fileInfo = null;
-            string c = string.Empty;
 
             if (null == hits || hits.Length() <= 0)
             {
@@ -1330,8 +1319,7 @@ namespace LawSearchSystem.Core.Index
                     continue;
                 }
                 info.Summary = FileDataHelper.GenerateSummary(hits.Doc(i).Get(CONTENT), _keys, 3, info.Title.Length);
-                c = hits.Doc(i).Get(TIME);
-                info.Time = IndexUtil.GetFormatDate(c);
+                info.Time = IndexUtil.GetFormatDate(hits.Doc(i).Get(TIME));
                 info.ID = new Guid(hits.Doc(i).Get(ID));
                 info.BeginPos = long.Parse(hits.Doc(i).Get(BEGIN_POS));
                 info.State = int.Parse(hits.Doc(i).Get(STATE));
@@ -1406,7 +1394,7 @@ namespace LawSearchSystem.Core.Index
 
         private string GetQueryString2(string input, string field)
         {
-            return "+" + field + ":" + input.ToString();
+            return "+" + field + ":" + input;
         }
 
         private string GetQueryString(string input, string field)
@@ -1645,7 +1633,7 @@ namespace LawSearchSystem.Core.Index
             {
                 if (null != Progress)
                 {
-                    if (Progress != null && Progress.InvokeRequired)
+                    if (Progress.InvokeRequired)
                         Progress.Invoke(new AsyncCallback(ExportDataCallback), new object[] { iar });
                     else
                     {

@@ -376,7 +376,7 @@ namespace Ixsavo.Controls
             // no width or height.
             if (value - minimum < 0.05f) return;
 
-            RectangleF rect = (RectangleF)ClientRectangle;
+            RectangleF rect = ClientRectangle;
             rect.Width -= 1;
             rect.Height -= 1;
             switch (progressDirection)
@@ -388,7 +388,7 @@ namespace Ixsavo.Controls
                     rect.Height = rect.Height * ValuePercent;
                     break;
                 case ProgressDirectionEnum.Horizontal:
-                    rect.Width = (float)rect.Width * ValuePercent;
+                    rect.Width = rect.Width * ValuePercent;
                     break;
             }
 
