@@ -434,7 +434,7 @@ namespace LawSearchSystem.Core
         }
 
         /// <summary>
-        /// 根据文件名列表更新数据vc1
+        /// 根据文件名列表更新数据
         /// </summary>
         /// <param name="filePathList"></param>
         /// <returns></returns>

@@ -25,11 +25,11 @@ namespace LawSearchSystem.Core.Index
         }
 
         /// <summary>
-        /// 正?
+        /// 正文
         /// </summary>
         private string _content;
         /// <summary>
-        /// ???
+        /// 正文
         /// </summary>
         public string Content
         {
@@ -55,7 +55,7 @@ namespace LawSearchSystem.Core.Index
         /// </summary>
         private string _path;
         /// <summary>
-        /// 文件路?
+        /// 文件路径
         /// </summary>
         public string Path
         {
@@ -68,7 +68,7 @@ namespace LawSearchSystem.Core.Index
         /// </summary>
         private FileType _type;
         /// <summary>
-        /// 文件类?
+        /// 文件类型
         /// </summary>
         public FileType Type
         {
@@ -80,7 +80,7 @@ namespace LawSearchSystem.Core.Index
         /// </summary>
         private DateTime _time;
         /// <summary>
-        /// 文件的时间?
+        /// 文件的时间
         /// </summary>
         public DateTime Time
         {
@@ -105,7 +105,7 @@ namespace LawSearchSystem.Core.Index
         /// </summary>
         private long _beginpos;
         /// <summary>
-        /// 文件开始位?
+        /// 文件开始位置
         /// </summary>
         public long BeginPos
         {
@@ -246,10 +246,10 @@ namespace LawSearchSystem.Core.Index
         /// 文件数据
         /// </summary>
         /// <param name="title">文件标题</param>
-        /// <param name="content">正?</param>
+        /// <param name="content">正文</param>
         /// <param name="tag">文件标签，标签中包含识别文件是否属于本系统的代码</param>
-        /// <param name="path">文件路?</param>
-        /// <param name="type">文件类?</param>
+        /// <param name="path">文件路径</param>
+        /// <param name="type">文件类型</param>
         public FileData(string title, string content, string tag, string path, FileType type)
         {
             // Summary, EnCode and Area start empty and State, Flag and Group start at 0. ID is not
@@ -276,10 +276,10 @@ namespace LawSearchSystem.Core.Index
         /// 文件数据
         /// </summary>
         /// <param name="title">文件标题</param>
-        /// <param name="content">正?</param>
+        /// <param name="content">正文</param>
         /// <param name="tag">文件标签，标签中包含识别文件是否属于本系统的代码</param>
-        /// <param name="path">文件路?</param>
-        /// <param name="type">文件类?</param>
+        /// <param name="path">文件路径</param>
+        /// <param name="type">文件类型</param>
         /// <param name="time">文件的时间</param>
         public FileData(string title, string content, string tag, string path, FileType type, DateTime time)
         {
@@ -305,10 +305,10 @@ namespace LawSearchSystem.Core.Index
         /// 文件数据
         /// </summary>
         /// <param name="title">文件标题</param>
-        /// <param name="content">正?</param>
+        /// <param name="content">正文</param>
         /// <param name="tag">文件标签，标签中包含识别文件是否属于本系统的代码</param>
-        /// <param name="path">文件路?</param>
-        /// <param name="type">文件类?</param>
+        /// <param name="path">文件路径</param>
+        /// <param name="type">文件类型</param>
         /// <param name="time">文件的时间</param>
         /// <param name="summary">摘要</param>
         public FileData(string title, string content, string tag, string path, FileType type, DateTime time, string summary)
@@ -334,13 +334,13 @@ namespace LawSearchSystem.Core.Index
         /// 文件数据
         /// </summary>
         /// <param name="id">唯一标识</param>
-        /// <param name="begin">开始位?</param>
+        /// <param name="begin">开始位置</param>
         /// <param name="len">数据长度</param>
         /// <param name="title">文件标题</param>
-        /// <param name="content">正?</param>
+        /// <param name="content">正文</param>
         /// <param name="tag">文件标签，标签中包含识别文件是否属于本系统的代码</param>
-        /// <param name="path">文件路?</param>
-        /// <param name="type">文件类?</param>
+        /// <param name="path">文件路径</param>
+        /// <param name="type">文件类型</param>
         /// <param name="time">文件的时间</param>
         /// <param name="summary">摘要</param>
         public FileData(Guid id, long begin, long len,

@@ -962,8 +962,7 @@ namespace LawSearchSystem.Core.Index
 
             // HHmmss is appended to the day strings so the bounds cover whole days in the 14-digit
             // form stored in createTime. For example, a span of 7 days ending 20240110 gives
-            // [20240103000000 TO 20240110235959], assuming GetBackDateTime steps back by
-            // backDaySpan days.
+            // [20240103000000 TO 20240110235959].
             begin = IndexUtil.DateTime2String(beginDate) + "000000";
             end = IndexUtil.DateTime2String(endDate) + "235959";
 

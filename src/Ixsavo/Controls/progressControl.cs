@@ -5,7 +5,8 @@ using System.Drawing.Drawing2D;
 namespace Ixsavo.Controls
 {
     /// <summary>
-    /// Full and Progress are likely fill modes, and the direction enum selects the orientation.
+    /// Fill modes (Progress spreads the gradient over the filled part, Full over the whole bar),
+    /// the fill direction and the border style of ProgressBarEx.
     /// </summary>
     public enum FillStyleEnum : uint { Progress = 0, Full = 1 };
     public enum ProgressDirectionEnum : uint { Vertical = 0, Horizontal = 1 };
